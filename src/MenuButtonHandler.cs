@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Assets._Scripts;
 using DG.Tweening;
 using Heyzap;
 using UnityEngine;
