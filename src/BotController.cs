@@ -52,6 +52,8 @@ public class BotController : MonoBehaviour
     {
         cleanHitPlayerDisks = new List<string>();
         canShootDirectlyToPlayerDisk = false;
+        // Aim targets until a pocketing line is found; only the direct shot uses them.
+        playerDiskToThrow = discsPlayer[0]; holeToThrow = referencePoints[0];
     }
 
     // Update is called once per frame
@@ -74,8 +76,10 @@ public class BotController : MonoBehaviour
         float waitTime = turntime > 0 ? turntime : UnityEngine.Random.Range(5f, 10f);
         yield return new WaitForSeconds(waitTime);
         // Runs after the wait so targets come from disc positions at shot time. If no pair is
-        // found, the targets chosen on an earlier turn stay in place.
+        // found, the targets chosen on an earlier turn stay in place, but a bot disc that was never
+        // chosen or has left the table gives way to the first bot disc still on it.
         CheckIfCanHitPlayerDisk();
+        if (botDiskToThrow == null || botDiskToThrow.transform.position.y <= 0) botDiskToThrow = botDiscs.FirstOrDefault(d => d != null && d.transform.position.y > 0);
         print("botdisktothrow:" + botDiskToThrow.name);
         print("playerdisktothrow:" + playerDiskToThrow.name);
         print("holetothrow:" + holeToThrow.name);

@@ -65,7 +65,7 @@ public class DiskController : MonoBehaviour
 		playerType = PlayerPrefs.GetInt ("playerType");
 		dragging = false;
 		ceiling.SetActive (false);
-		if (SceneManager.GetActiveScene ().name == "Tutorial") {
+		if (SceneManager.GetActiveScene ().name == "TutorialScene") {
 			animation.GetComponent<Animator> ().enabled = true;
 		} 
 	}
