@@ -26,7 +26,6 @@ public static class Program
 
     static void Main()
     {
-        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Boot();
         Console.WriteLine(Usage);
         string line;
