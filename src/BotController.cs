@@ -52,8 +52,6 @@ public class BotController : MonoBehaviour
     {
         cleanHitPlayerDisks = new List<string>();
         canShootDirectlyToPlayerDisk = false;
-        // Aim targets until a pocketing line is found; only the direct shot uses them.
-        playerDiskToThrow = discsPlayer[0]; holeToThrow = referencePoints[0];
     }
 
     // Update is called once per frame
@@ -76,10 +74,12 @@ public class BotController : MonoBehaviour
         float waitTime = turntime > 0 ? turntime : UnityEngine.Random.Range(5f, 10f);
         yield return new WaitForSeconds(waitTime);
         // Runs after the wait so targets come from disc positions at shot time. If no pair is
-        // found, the targets chosen on an earlier turn stay in place, but a bot disc that was never
-        // chosen or has left the table gives way to the first bot disc still on it.
+        // found, the targets chosen on an earlier turn stay in place; one never chosen or gone
+        // gives way to the first still there, since the fallback below needs a bot disc on the table.
         CheckIfCanHitPlayerDisk();
         if (botDiskToThrow == null || botDiskToThrow.transform.position.y <= 0) botDiskToThrow = botDiscs.FirstOrDefault(d => d != null && d.transform.position.y > 0);
+        if (playerDiskToThrow == null) playerDiskToThrow = discsPlayer.FirstOrDefault(d => d != null);
+        if (holeToThrow == null) holeToThrow = referencePoints[0];
         print("botdisktothrow:" + botDiskToThrow.name);
         print("playerdisktothrow:" + playerDiskToThrow.name);
         print("holetothrow:" + holeToThrow.name);

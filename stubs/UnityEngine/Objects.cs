@@ -12,7 +12,11 @@ namespace UnityEngine
         string objectName;
         internal bool destroyed;
 
-        public virtual string name { get => objectName; set => objectName = value; }
+        public virtual string name { get => destroyed ? throw Missing(this) : objectName; set => objectName = value; }
+
+        /// <summary>As in the engine, reading a destroyed object's name or transform throws.</summary>
+        internal static MissingReferenceException Missing(Object o) =>
+            new MissingReferenceException("The object of type '" + o.GetType().Name + "' has been destroyed but you are still trying to access it.");
 
         /// <summary>As in the engine, a destroyed object compares equal to null.</summary>
         public static bool operator ==(Object a, Object b)
@@ -44,8 +48,10 @@ namespace UnityEngine
         internal bool keepOnLoad;
         bool active = true;
 
+        readonly Transform ownTransform;
+
         public string tag = "Untagged";
-        public Transform transform { get; }
+        public Transform transform => destroyed ? throw Missing(this) : ownTransform;
 
         public GameObject() : this("New Game Object") { }
 
@@ -53,9 +59,9 @@ namespace UnityEngine
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
-            transform = components.Contains(typeof(RectTransform)) ? new RectTransform() : new Transform();
-            transform.gameObject = this;
-            this.components.Add(transform);
+            ownTransform = components.Contains(typeof(RectTransform)) ? new RectTransform() : new Transform();
+            ownTransform.gameObject = this;
+            this.components.Add(ownTransform);
             Engine.Register(this);
             foreach (var type in components.Where(t => t != typeof(RectTransform)))
                 AddComponent(type);
@@ -138,6 +144,11 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
 
         public static void print(object message) => Debug.Log(message);
+    }
+
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message) { }
     }
 
     public class YieldInstruction { }
