@@ -117,7 +117,18 @@ public static partial class SceneBuilder
         }
     }
 
-    static Image HiddenImage(string name) => Hidden(name, typeof(Image)).GetComponent<Image>();
+    /// <summary>Wires a match controller (GameController or GameControllerPractice): camera, discs, ceiling, glows, timers.</summary>
+    static void Controller(Component game, Board board, GameObject[] glows)
+    {
+        Set(game, "mainCam", game.GetComponent<Camera>());
+        Set(game, "discs", board.All);
+        Set(game, "Alldiscs", board.Bodies);
+        Set(game, "ceiling", board.ceiling);
+        Set(game, "glows", glows);
+        foreach (var timer in new[] { "playerTimer", "botTimer" })
+            Set(game, timer, Hidden(timer, typeof(Image)).GetComponent<Image>());
+        Fill(game);
+    }
 
     static void GameOver(GameOverHandler over, Board board, Image pot)
     {
@@ -150,15 +161,7 @@ public static partial class SceneBuilder
         Soldiers(starter, board);
         Fill(starter);
 
-        var game = cam.GetComponent<GameController>();
-        game.mainCam = cam.GetComponent<Camera>();
-        game.discs = board.All;
-        game.Alldiscs = board.Bodies;
-        game.ceiling = board.ceiling;
-        game.glows = glows;
-        game.playerTimer = HiddenImage("playerTimer");
-        game.botTimer = HiddenImage("botTimer");
-        Fill(game);
+        Controller(cam.GetComponent<GameController>(), board, glows);
 
         var bot = cam.GetComponent<BotController>();
         bot.botDiscs = board.bot;
@@ -196,16 +199,8 @@ public static partial class SceneBuilder
         Soldiers(starter, board);
         Fill(starter);
 
-        var game = cam.GetComponent<GameControllerPractice>();
-        game.mainCam = cam.GetComponent<Camera>();
-        game.discs = board.All;
-        game.Alldiscs = board.Bodies;
-        game.ceiling = board.ceiling;
-        game.glows = glows;
-        game.botglows = botGlows;
-        game.playerTimer = HiddenImage("playerTimer");
-        game.botTimer = HiddenImage("botTimer");
-        Fill(game);
+        cam.GetComponent<GameControllerPractice>().botglows = botGlows;
+        Controller(cam.GetComponent<GameControllerPractice>(), board, glows);
 
         var disk = cam.GetComponent<DiskControllerPractice>();
         disk.ceiling = board.ceiling;
