@@ -45,12 +45,10 @@ namespace SnowplowTracker
         }
     }
 
-    /// <summary>Keeps the path of the session file; nothing is written to it.</summary>
+    /// <summary>A session kept in a file; nothing is written to it.</summary>
     public class Session
     {
-        public Session(string path) => Path = path;
-
-        public string Path { get; }
+        public Session(string path) { }
     }
 
     public class Subject
@@ -74,17 +72,10 @@ namespace SnowplowTracker.Enums
 
 namespace SnowplowTracker.Emitters
 {
-    /// <summary>Keeps the collector address; sends nothing.</summary>
+    /// <summary>The emitter toward the collector; sends nothing.</summary>
     public class AsyncEmitter
     {
-        public AsyncEmitter(string endpoint, HttpProtocol protocol)
-        {
-            Endpoint = endpoint;
-            Protocol = protocol;
-        }
-
-        public string Endpoint { get; }
-        public HttpProtocol Protocol { get; }
+        public AsyncEmitter(string endpoint, HttpProtocol protocol) { }
     }
 }
 

@@ -74,11 +74,7 @@ namespace UnityEngine
                 if (!c.done && frame >= c.resumeFrame && Now >= c.resumeTime - 1e-6) Step(c);
             coroutines.RemoveAll(c => c.done);
             DG.Tweening.DOTween.Tick(FrameStep);
-            foreach (var d in doomed.Where(d => d.time <= Now + 1e-6).ToArray())
-            {
-                doomed.Remove(d);
-                DestroyNow(d.target);
-            }
+            DestroyDue();
             LoadPendingScene();
             Input.EndFrame();
         }
@@ -93,6 +89,12 @@ namespace UnityEngine
             foreach (var go in objects.Where(o => !o.keepOnLoad).ToArray()) DestroyNow(go);
             ActiveScene = name;
             scenes[name]();
+            DestroyDue();
+        }
+
+        /// <summary>Destroys the objects whose Destroy delay has run out.</summary>
+        static void DestroyDue()
+        {
             foreach (var d in doomed.Where(d => d.time <= Now + 1e-6).ToArray())
             {
                 doomed.Remove(d);
