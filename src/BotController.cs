@@ -98,8 +98,8 @@ public class BotController : MonoBehaviour
         float newX;
         newX = 0;
         newX = playerDiskToThrow.transform.position.x - x * 0.3f / c;
-        // Both factors are 500 over the distance, so the applied force always has magnitude 500
-        // whatever the range. Example: an aim point 2 units away along x gives diff (2, 0, 0) and
+        // Both factors are 500 over the distance, so the force has magnitude 500 whatever the
+        // range, until the handicap below scales it. Example: an aim point 2 units away along x gives diff (2, 0, 0) and
         // force (500, 0, 0).
         float xNorm = 500 / Vector3.Distance(new Vector3(newX, 0, newZ), botDiskToThrow.transform.position);
         float zNorm = 500 / Vector3.Distance(new Vector3(newX, 0, newZ), botDiskToThrow.transform.position);
@@ -125,8 +125,8 @@ public class BotController : MonoBehaviour
         if (lostPlayerDisksCount > wonPlayerDisksCount)
         {
             int value = UnityEngine.Random.Range(-15, 15);
-            forceX = forceX * (value != 0 ? value : 1);
-            forceZ = forceZ * (value != 0 ? value : 1);
+            x2 = x2 * (value != 0 ? value : 1);
+            z2 = z2 * (value != 0 ? value : 1);
         }
         // The direct shot is used only when ChooseWhichDisktoWhichDisk found a pocketing line. The
         // flag is cleared so the next turn has to find one again.
@@ -327,7 +327,7 @@ public class BotController : MonoBehaviour
                                 {
                                     RaycastHit hit;
                                     hit = new RaycastHit();
-                                    Debug.DrawRay(discsPlayer[1].transform.position, holes.transform.position);
+                                    Debug.DrawRay(discsPlayer[1].transform.position, holes.transform.position - discsPlayer[1].transform.position);
                                     if (Physics.Linecast(discsPlayer[1].transform.position, holes.transform.position, out hit))
                                     {
                                         if (hit.transform.tag == "hole")

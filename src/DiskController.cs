@@ -178,10 +178,11 @@ public class DiskController : MonoBehaviour
 				// opposite to the second finger's pull.
 				activeArrow.transform.rotation = Quaternion.Euler (new Vector3 (0, (Mathf.Atan2 (-mousePosition.y, mousePosition.x)) * 180 / Mathf.PI, 0));
 				activeArrow.transform.localPosition = new Vector3 (0, 0, 0);
-				// Between 40 and 50 pixels the scale is updated and the shot armed, but the stored
-				// force is not recomputed this frame.
+				// Between 40 and 50 pixels the scale is updated but no shot is armed, as a one-finger
+				// release within 50 pixels does not fire.
 				if (tDistance < 50f) {
 					activeArrow.SetActive (false);
+					shouldFireFromSecondTouch = false;
 					return;
 				}
 				activeArrow.SetActive (true);
@@ -306,6 +307,9 @@ public class DiskController : MonoBehaviour
 
 				tempDisk = null;
 				activeArrow.SetActive (false);
+			} else if (cTouches.Length == 0) {
+				// Every finger lifted with no shot armed: the drag ends without a shot.
+				dragging = false;
 			}
 		}
 	}

@@ -194,7 +194,7 @@ public class DiskControllerPractice : MonoBehaviour
 				Vector3 mousePosition = new Vector3 (cTouches [1].position.x, cTouches [1].position.y, 0) - initialSecondTouchPosition;
 				float tDistance = Vector3.Distance (new Vector3 (cTouches [1].position.x, cTouches [1].position.y, 0), initialSecondTouchPosition);
 				// Two-finger aiming follows the same thresholds as DiskController: under 40 px
-				// cancels, 40-50 px hides the arrow without updating the stored force.
+				// cancels, 40-50 px hides the arrow and arms no shot.
 				if (tDistance < 40f) {
 					activeArrow.SetActive (false);
 					activeArrowScaler.transform.localScale = new Vector3 (1f, 1f, 0.6f);
@@ -230,6 +230,7 @@ public class DiskControllerPractice : MonoBehaviour
 				activeArrow.transform.localPosition = new Vector3 (0, 0, 0);
 				if (tDistance < 50f) {
 					activeArrow.SetActive (false);
+					shouldFireFromSecondTouch = false;
 					return;
 				}
 				activeArrow.SetActive (true);
@@ -354,6 +355,9 @@ public class DiskControllerPractice : MonoBehaviour
 
 				tempDisk = null;
 				activeArrow.SetActive (false);
+			} else if (cTouches.Length == 0) {
+				// Every finger lifted with no shot armed: the drag ends without a shot.
+				dragging = false;
 			}
 		}
 	}

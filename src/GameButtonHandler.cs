@@ -28,6 +28,10 @@ public class GameButtonHandler : MonoBehaviour
     public static bool botShouldUseEmoji = false;
     public static int botEmojiNumber = 0 ;
 
+    // The running roll of the picker panel and the running player and bot emoji shows, each
+    // stopped when a new one starts so two never drive the same object.
+    Coroutine emojikRoll, playerEmojiShow, botEmojiShow;
+
     // Start is called before the first frame update
     void Start()
     {
@@ -51,43 +55,44 @@ public class GameButtonHandler : MonoBehaviour
     /// appears to rise from its own slot before moving to the bot corner.
     /// </summary>
     public void OnBotEmojiClicked(int emoji){
+        if (botEmojiShow != null) StopCoroutine(botEmojiShow);
 
         if(emoji == 1){
             BotEmojiUsageArea.transform.localPosition = new Vector3(500, -437);
             BotEmojiUse.sprite = emoji1;
-            StartCoroutine(ShowBotEmoji(emoji1));
+            botEmojiShow = StartCoroutine(ShowBotEmoji(emoji1));
         }
         else if(emoji == 2){
             BotEmojiUsageArea.transform.localPosition = new Vector3(500, -437);
             BotEmojiUse.sprite = emoji2;
-            StartCoroutine(ShowBotEmoji(emoji2));
+            botEmojiShow = StartCoroutine(ShowBotEmoji(emoji2));
         }
         else if (emoji == 3)
         {
             BotEmojiUsageArea.transform.localPosition = new Vector3(550, -437);
             BotEmojiUse.sprite = emoji3;
-            StartCoroutine(ShowBotEmoji(emoji3));
+            botEmojiShow = StartCoroutine(ShowBotEmoji(emoji3));
 
         }
         else if (emoji == 4)
         {
             BotEmojiUsageArea.transform.localPosition = new Vector3(600, -437);
             BotEmojiUse.sprite = emoji4;
-            StartCoroutine(ShowBotEmoji(emoji4));
+            botEmojiShow = StartCoroutine(ShowBotEmoji(emoji4));
 
         }
         else if (emoji == 5)
         {
             BotEmojiUsageArea.transform.localPosition = new Vector3(650, -437);
             BotEmojiUse.sprite = emoji5;
-            StartCoroutine(ShowBotEmoji(emoji5));
+            botEmojiShow = StartCoroutine(ShowBotEmoji(emoji5));
 
         }
         else if (emoji == 6)
         {
             BotEmojiUsageArea.transform.localPosition = new Vector3(700, -437);
             BotEmojiUse.sprite = emoji6;
-            StartCoroutine(ShowBotEmoji(emoji6));
+            botEmojiShow = StartCoroutine(ShowBotEmoji(emoji6));
 
         }
     }
@@ -118,13 +123,14 @@ public class GameButtonHandler : MonoBehaviour
     /// picked from two fixed emoji numbers that depend on the player's choice.
     /// </summary>
     public void OnEmojiClicked(int emoji){
+        if (playerEmojiShow != null) StopCoroutine(playerEmojiShow);
 
         if (emoji == 1){
 
             PlayerEmojiUsageArea.transform.localPosition = new Vector3(-722, -437);
             PlayerEmojiUsageArea.SetActive(true);
             PlayerEmojiUse.sprite = emoji1;
-            StartCoroutine(ShowEmoji(emoji1));
+            playerEmojiShow = StartCoroutine(ShowEmoji(emoji1));
             // Random.Range with int bounds excludes the upper bound, so this is a 0 or 1 coin
             // flip.
             if (Random.Range(0, 2) == 0)
@@ -140,7 +146,7 @@ public class GameButtonHandler : MonoBehaviour
             PlayerEmojiUsageArea.transform.localPosition = new Vector3(-455, -437);
             PlayerEmojiUsageArea.SetActive(true);
             PlayerEmojiUse.sprite = emoji2;
-            StartCoroutine(ShowEmoji(emoji2));
+            playerEmojiShow = StartCoroutine(ShowEmoji(emoji2));
 
             if (Random.Range(0, 2) == 0)
             {
@@ -154,7 +160,7 @@ public class GameButtonHandler : MonoBehaviour
             PlayerEmojiUsageArea.transform.localPosition = new Vector3(-182, -437);
             PlayerEmojiUsageArea.SetActive(true);
             PlayerEmojiUse.sprite = emoji3;
-            StartCoroutine(ShowEmoji(emoji3));
+            playerEmojiShow = StartCoroutine(ShowEmoji(emoji3));
 
             if (Random.Range(0, 2) == 0)
             {
@@ -168,7 +174,7 @@ public class GameButtonHandler : MonoBehaviour
             PlayerEmojiUsageArea.transform.localPosition = new Vector3(77, -437);
             PlayerEmojiUsageArea.SetActive(true);
             PlayerEmojiUse.sprite = emoji4;
-            StartCoroutine(ShowEmoji(emoji4));
+            playerEmojiShow = StartCoroutine(ShowEmoji(emoji4));
 
             if (Random.Range(0, 2) == 0)
             {
@@ -182,7 +188,7 @@ public class GameButtonHandler : MonoBehaviour
             PlayerEmojiUsageArea.transform.localPosition = new Vector3(327, -437);
             PlayerEmojiUsageArea.SetActive(true);
             PlayerEmojiUse.sprite = emoji5;
-            StartCoroutine(ShowEmoji(emoji5));
+            playerEmojiShow = StartCoroutine(ShowEmoji(emoji5));
 
             if (Random.Range(0, 2) == 0)
             {
@@ -196,7 +202,7 @@ public class GameButtonHandler : MonoBehaviour
             PlayerEmojiUsageArea.transform.localPosition = new Vector3(577, -437);
             PlayerEmojiUsageArea.SetActive(true);
             PlayerEmojiUse.sprite = emoji6;
-            StartCoroutine(ShowEmoji(emoji6));
+            playerEmojiShow = StartCoroutine(ShowEmoji(emoji6));
 
             if (Random.Range(0, 2) == 0)
             {
@@ -214,19 +220,21 @@ public class GameButtonHandler : MonoBehaviour
         
         // The panel's active state decides the direction: an open panel is rolled up, a closed one
         // is rolled out.
+        if (emojikRoll != null) StopCoroutine(emojikRoll);
         if (emojikBg.activeInHierarchy)
         {
-            StartCoroutine(SendEmojiks());
+            emojikRoll = StartCoroutine(SendEmojiks());
         }
         else
         {
-            StartCoroutine(BringEmojiks());
+            emojikRoll = StartCoroutine(BringEmojiks());
         }
     }
 
     IEnumerator ShowEmoji(Sprite emoji){
         // Picking an emoji also closes the picker panel while the chosen emoji animates.
-        StartCoroutine(SendEmojiks());
+        if (emojikRoll != null) StopCoroutine(emojikRoll);
+        emojikRoll = StartCoroutine(SendEmojiks());
         PlayerEmojiUsageArea.transform.DOLocalMove(new Vector3(-975, -260), 1);
         yield return new WaitForSeconds(1);
         PlayerEmojiUsageArea.transform.DOScale(1.2f, 1);

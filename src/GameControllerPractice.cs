@@ -203,8 +203,7 @@ public class GameControllerPractice : MonoBehaviour
         }
 
         // Each pass drains 5 × 0.002 = 0.01 of the bar over about 0.2 s, so a full bar empties in
-        // about 100 passes, near 20 s. time drops by only 0.05 per pass, so the bar reaches zero
-        // long before time does; the loop in practice ends on the shot flag.
+        // about 100 passes, near 20 s. time drops by 0.5 per pass, so the turn ends with the bar.
         while (time > 0)
         {
             if (DiskControllerPractice.playerMadeShot)
@@ -232,7 +231,7 @@ public class GameControllerPractice : MonoBehaviour
 
             yield return new WaitForSeconds(0.04f);
 
-            time -= 0.05f;
+            time -= 0.5f;
 
             // Colour bands: green from 0.6 up, yellow from 0.3 to below 0.6, red below 0.3.
             if (playerTimer.fillAmount >= 0.6f)
@@ -327,7 +326,7 @@ public class GameControllerPractice : MonoBehaviour
 
             yield return new WaitForSeconds(0.04f);
 
-            time -= 0.05f;
+            time -= 0.5f;
 
             if (botTimer.fillAmount >= 0.6f)
             {

@@ -105,12 +105,11 @@ public class GameOverHandler : MonoBehaviour
         }
         else
         {
-            // The average is the new total divided by matchPlayedCount from before this match is
-            // counted. The divisor is never below 1 to avoid dividing by zero. Example: total 300
-            // s after 2 earlier matches gives an average of 150.
+            // The average is the new total divided by the matches played, this one included.
+            // Example: total 300 s after 2 earlier matches gives an average of 100.
             float playTime = Time.time - GameStarter.gameStartTime;
             PlayerPrefs.SetInt("totalMatchPlayTime", PlayerPrefs.GetInt("totalMatchPlayTime") + (int)playTime);
-            PlayerPrefs.SetInt("averageMatchPlayTime", PlayerPrefs.GetInt("totalMatchPlayTime") / (PlayerPrefs.GetInt("matchPlayedCount") > 0 ? PlayerPrefs.GetInt("matchPlayedCount") : 1));
+            PlayerPrefs.SetInt("averageMatchPlayTime", PlayerPrefs.GetInt("totalMatchPlayTime") / (PlayerPrefs.GetInt("matchPlayedCount") + 1));
             Logger.instance.NewDesignEvent("match:match" + (PlayerPrefs.GetInt("matchPlayedCount") > 0 ? PlayerPrefs.GetInt("matchPlayedCount") : 1) + ":Time", playTime);
 
 
@@ -213,13 +212,13 @@ public class GameOverHandler : MonoBehaviour
                 newMatchBtn.SetActive(true);
                 newMatchBtn.transform.DOScale(1f, 1f);
                 menuBtn.transform.DOScale(1f, 1f);
-                yield return new WaitForSeconds(1f);
 
                 // The payout is twice the bet, that is, the stake plus the bot's matching stake.
-                // It is credited only after the end animation finishes.
+                // It is credited as the buttons appear, before one can leave the scene.
                 PlayerPrefs.SetInt("gold", PlayerPrefs.GetInt("gold") + GameStarter.betAmount + GameStarter.betAmount);
                 Logger.instance.NewResourceEvent(GAResourceFlowType.Source, "coin", GameStarter.betAmount + GameStarter.betAmount, "coin", "win");
                 PlayerPrefs.SetInt("totalGoldEarned", PlayerPrefs.GetInt("totalGoldEarned") + GameStarter.betAmount + GameStarter.betAmount);
+                yield return new WaitForSeconds(1f);
             }
             else
             {

@@ -79,9 +79,8 @@ public class GameStarter : MonoBehaviour
     void Start()
     {
 
-        // A value of 0 equals SleepTimeout.NeverSleep, which keeps the screen on through the
-        // search animation and the match.
-        Screen.sleepTimeout = 0;
+        // SleepTimeout.NeverSleep keeps the screen on through the search animation and the match.
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         // Static, so other scripts can read when this match began without holding a reference to
         // this component.
         gameStartTime = Time.time;

@@ -141,8 +141,8 @@ public class MenuButtonHandler : MonoBehaviour
         HZInterstitialAd.Fetch();
         // setting up incentive ad
         HZIncentivizedAd.Fetch();
-        // Zero is SleepTimeout.NeverSleep, which keeps the screen awake while the menu is open.
-        Screen.sleepTimeout = 0;
+        // SleepTimeout.NeverSleep keeps the screen awake while the menu is open.
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
         HZIncentivizedAd.AdDisplayListener listener = delegate (string adState, string adTag)
         {
@@ -206,10 +206,8 @@ public class MenuButtonHandler : MonoBehaviour
             // the current culture. Both steps must use the same culture format.
             DateTime previous = DateTime.Parse(PlayerPrefs.GetString("lastLoginDt"));
 
-            // This compares only the day of the month, so the same day number in two different
-            // months counts as the same day. A new day grants the gold dialog and also one free
-            // chest.
-            if (previous.Day != DateTime.Now.Day)
+            // A new date grants the gold dialog and also one free chest.
+            if (previous.Date != DateTime.Now.Date)
             {
                 PlayerPrefs.SetString("lastLoginDt", DateTime.Now.ToString());
 
@@ -295,7 +293,7 @@ public class MenuButtonHandler : MonoBehaviour
             }else if(tutorialState == 2)
             {
                 tutorialProfile.SetActive(false);
-                StartCoroutine(TutorialTemple());
+                StartCoroutine(TutorialShop());
                 tutorialState = -1;
             }else if(tutorialState == 3)
             {
@@ -306,7 +304,7 @@ public class MenuButtonHandler : MonoBehaviour
             else if (tutorialState == 4)
             {
                 tutorialTemple.SetActive(false);
-                StartCoroutine(TutorialAmateur());
+                StartCoroutine(TutorialSettings());
                 tutorialState = -1;
             }
             else if (tutorialState == 5)
@@ -324,7 +322,7 @@ public class MenuButtonHandler : MonoBehaviour
             else if (tutorialState == 7)
             {
                 tutorialAmateur.SetActive(false);
-                StartCoroutine(TutorialPractice());
+                StartCoroutine(TutorialProfessional());
                 tutorialState = -1;
             }
             else if (tutorialState == 8)
@@ -693,8 +691,7 @@ public class MenuButtonHandler : MonoBehaviour
         averageMatchTime.text = PlayerPrefs.GetInt("averageMatchPlayTime") + "";
         totalKilled.text = PlayerPrefs.GetInt("totalKilledCount") + "";
         turnsTaken.text = PlayerPrefs.GetInt("totalTurnTaken") + "";
-        // The best win streak text is filled from the winRemainToLevelUp key.
-        bestWinStreak.text = PlayerPrefs.GetInt("winRemainToLevelUp") + "";
+        bestWinStreak.text = PlayerPrefs.GetInt("bestWinStreak") + "";
         totalGoldEarned.text = PlayerPrefs.GetInt("totalGoldEarned") + "";
         totalGoldSpent.text = PlayerPrefs.GetInt("totalGoldSpent") + "";
 

@@ -293,8 +293,8 @@ public class OnDiskController : MonoBehaviour
 
     /// <summary>
     /// The marker shrinks by 1 on x and y every 0.15 s until x is 1 or less, and z is set to 1. A
-    /// marker starting at scale 4 goes 4, 3, 2, 1 in three steps, about 0.45 s. Each coroutine that
-    /// Update starts steps the same transform.
+    /// marker starting at scale 4 goes 4, 3, 2, 1 in three steps, about 0.45 s. Update starts one
+    /// each frame the disk is down; the later ones find the marker shown and stop.
     /// </summary>
     IEnumerator DropTheSkull(GameObject droppedOn)
     {
@@ -312,6 +312,8 @@ public class OnDiskController : MonoBehaviour
             Camera.main.GetComponent<SoundController>().Playdead();
         }
 
+        // Only the coroutine that first shows the marker shrinks it.
+        if (droppedOn.activeSelf) yield break;
         droppedOn.SetActive(true);
         while (droppedOn.transform.localScale.x > 1)
         {

@@ -198,6 +198,12 @@ public class MatchTests
         Harness.Click("OnEmojikClicked");
         Harness.Wait(0.5f);
         Assert.False(h.emojikBg.activeSelf);
+        // toggled again while it rolls out, the panel rolls back up
+        Harness.Click("OnEmojikClicked");
+        Harness.Wait(0.1f);
+        Harness.Click("OnEmojikClicked");
+        Harness.Wait(0.5f);
+        Assert.False(h.emojikBg.activeSelf);
 
         var sprites = new[] { h.emoji1, h.emoji2, h.emoji3, h.emoji4, h.emoji5, h.emoji6 };
         var replies = new[] { new[] { 4, 6 }, new[] { 4, 6 }, new[] { 4, 6 }, new[] { 3, 6 }, new[] { 4, 1 }, new[] { 1, 4 } };
@@ -230,14 +236,16 @@ public class MatchTests
         using var log = new Log();
         StartMatch();
         WaitTurn(0);
-        AllDown("DiskBot");
+        for (int i = 1; i <= 6; i++) Place("DiskBot" + i, 0, 1.5f);
+        var over = Harness.Find<GameOverHandler>();
+        // read, and left, as soon as the buttons show
+        Assert.True(Harness.WaitUntil(() => over.menuBtn.activeSelf, 8));
         Assert.Equal(900 + 200, Pref("gold"));
         Assert.Equal(1, Pref("matchWinCount"));
         Assert.Equal(1, Pref("matchPlayedCount"));
         Assert.Equal(6, Pref("totalKilledCount"));
         Assert.Equal(4, Pref("winRemainToLevelUp"));
         Assert.InRange(Pref("averageMatchPlayTime"), 10, 40);
-        var over = Harness.Find<GameOverHandler>();
         Assert.All(over.coins, c => Assert.True(c == null));
         Assert.True(over.playerGoldStack.activeSelf);
         Harness.Click("OnMenuClicked");
@@ -293,6 +301,19 @@ public class MatchTests
         WaitTurn(0);
         var disc = Engine.Objects.First(o => o.tag == "disk" && o.transform.position.y > 0);
         var p = new Vector3(300, 300);
+        // 45 px arms no shot; both fingers lift in one frame, and a later pull elsewhere aims nothing.
+        Harness.Touch(0, Harness.ScreenOf(disc));
+        Harness.Touch(1, p);
+        Harness.Touch(1, p + new Vector3(45, 0));
+        Engine.Lift(1);
+        Harness.Lift(0);
+        Engine.Frame();
+        Harness.Touch(0, p);
+        Harness.Touch(0, p + new Vector3(0, 200));
+        Harness.Lift(0);
+        Engine.Frame();
+        Assert.Empty(Moving);
+        Assert.False(DiskController.playerMadeShot);
         Harness.Touch(0, Harness.ScreenOf(disc));
         Harness.Touch(1, p);
         Harness.Touch(1, p + new Vector3(120, 0));
@@ -316,7 +337,8 @@ public class MatchTests
         StartMatch(2);
         WaitTurn(1);
         ParkAllBut("Disk1", "Disk2", bot);
-        Disc("Disk1").transform.position = new Vector3(-10, -5, 0);
+        // Disk1 falls and so does DiskBot6, so the losing player's handicap stays off.
+        Disc("Disk1").transform.position = Disc("DiskBot6").transform.position = new Vector3(-10, -5, 0);
         Place("Disk2", bot == "DiskBot1" ? 0.6f : 0, z < 0 ? -1.45f : -0.7f);
         Place(bot, x, z);
         WaitShot();

@@ -36,7 +36,8 @@ public class MenuTests
 
         Assert.True(Harness.WaitUntil(() => menu.info.text == Welcome, 5));
         string tip = Welcome, typed;
-        foreach (var next in new[] { menu.tutorialProfile, menu.tutorialTemple, menu.tutorialAmateur, menu.tutorialPractice, null })
+        foreach (var next in new[] { menu.tutorialProfile, menu.tutorialShop, menu.tutorialTemple, menu.tutorialSettings,
+            menu.tutorialChest, menu.tutorialAmateur, menu.tutorialPro, menu.tutorialPractice, null })
         {
             Harness.Wait(0.1f);
             Harness.Tap();

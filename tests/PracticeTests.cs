@@ -105,6 +105,17 @@ public class PracticeTests
             Assert.False(Moving());
             previous = side;
         }
+        // a turn with no shot ends as its bar empties, about 21 s, on either side
+        for (int turn = 0; turn < 2; turn++)
+        {
+            Assert.True(Harness.WaitUntil(() => OnTurn, 10));
+            int side = Side;
+            float start = Time.time;
+            Assert.True(Harness.WaitUntil(() => !OnTurn, 30));
+            Assert.InRange(Time.time - start, 20.5f, 21.5f);
+            Assert.True(Harness.WaitUntil(() => OnTurn, 10));
+            Assert.NotEqual(side, Side);
+        }
         Assert.Empty(Engine.Errors);
     }
 
@@ -125,8 +136,22 @@ public class PracticeTests
         Assert.True(OnTurn);
         Assert.Equal(side, Side);
 
-        // a second finger pulled 100 px up the screen shoots the held disc the other way: world -z
+        // a second finger pulled 45 px arms no shot; after both lift at once a pull elsewhere aims nothing
         var at = Harness.ScreenOf(own);
+        Harness.Touch(0, at);
+        Harness.Touch(1, new Vector3(200, 200));
+        Harness.Touch(1, new Vector3(200, 245));
+        Engine.Lift(1);
+        Harness.Lift(0);
+        Engine.Frame();
+        Harness.Touch(0, new Vector3(300, 300));
+        Harness.Touch(0, new Vector3(300, 500));
+        Harness.Lift(0);
+        Harness.Wait(1);
+        Assert.Equal(before, Positions());
+        Assert.False(Credited(side));
+
+        // a second finger pulled 100 px up the screen shoots the held disc the other way: world -z
         Harness.Touch(0, at);
         Harness.Touch(1, new Vector3(200, 200));
         Harness.Touch(1, new Vector3(200, 300));

@@ -142,6 +142,7 @@ namespace UnityEngine
         internal Action<Collision> collisionEnter;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
+        public void StopCoroutine(Coroutine routine) => routine.done = true;
 
         public static void print(object message) => Debug.Log(message);
     }

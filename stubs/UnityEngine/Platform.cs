@@ -139,6 +139,11 @@ namespace UnityEngine
         public static int sleepTimeout { get; set; }
     }
 
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+    }
+
     public static class Handheld
     {
         public static void Vibrate() => Debug.Log("Handheld.Vibrate");
