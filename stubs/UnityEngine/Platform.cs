@@ -1,5 +1,5 @@
 // Stand-in for the engine's platform layer: PlayerPrefs (a plain text file under persistentDataPath),
-// a two-finger touch screen with the engine's mouse simulation from finger 0, Application, Screen,
+// a two-finger touch screen with the engine's mouse simulation from finger 0, Application, Screen, SleepTimeout,
 // Handheld, and the phone's Java side (AndroidJavaClass/AndroidJavaObject) as a table of fields.
 using System;
 using System.Collections.Generic;
