@@ -52,11 +52,11 @@ public class MatchTests
             Place(d.name, 10 + 0.6f * i++, 0);
     }
 
-    // Drops one side's six discs into lowerMiddleHole and lets the game-over sequence run.
-    static void AllDown(string side)
+    // Drops one side's six discs into lowerMiddleHole and lets the game-over sequence run for the given time.
+    static void AllDown(string side, float wait = 8)
     {
         for (int i = 1; i <= 6; i++) Place(side + i, 0, 1.5f);
-        Harness.Wait(8);
+        Harness.Wait(wait);
     }
 
     [Fact]
@@ -236,7 +236,7 @@ public class MatchTests
         using var log = new Log();
         StartMatch();
         WaitTurn(0);
-        for (int i = 1; i <= 6; i++) Place("DiskBot" + i, 0, 1.5f);
+        AllDown("DiskBot", 0);
         var over = Harness.Find<GameOverHandler>();
         // read, and left, as soon as the buttons show
         Assert.True(Harness.WaitUntil(() => over.menuBtn.activeSelf, 8));
