@@ -19,7 +19,7 @@ public class BotController : MonoBehaviour
     public GameObject[] referencePoints;
     int discToThrow = -1;
 
-    // Referance holes
+    // Reference holes
     public GameObject upperLeftHole;
     public GameObject upperMiddleHole;
     public GameObject upperRightHole;
@@ -83,21 +83,14 @@ public class BotController : MonoBehaviour
         print("botdisktothrow:" + botDiskToThrow.name);
         print("playerdisktothrow:" + playerDiskToThrow.name);
         print("holetothrow:" + holeToThrow.name);
-        float z;
         // The aim point is 0.3 units behind the player disc, on the side away from the hole, so
         // striking it pushes the disc toward the hole. Example: a hole 3 along x and 4 along z
         // from the disc gives c = 5 and an aim point offset by (-0.18, 0, -0.24).
-        z = holeToThrow.transform.position.z - playerDiskToThrow.transform.position.z;
-        float x;
-        x = holeToThrow.transform.position.x - playerDiskToThrow.transform.position.x;
-        float c;
-        c = Mathf.Sqrt(z * z + x * x);
-        float newZ;
-        newZ = 0;
-        newZ = playerDiskToThrow.transform.position.z - z * 0.3f / c;
-        float newX;
-        newX = 0;
-        newX = playerDiskToThrow.transform.position.x - x * 0.3f / c;
+        float z = holeToThrow.transform.position.z - playerDiskToThrow.transform.position.z;
+        float x = holeToThrow.transform.position.x - playerDiskToThrow.transform.position.x;
+        float c = Mathf.Sqrt(z * z + x * x);
+        float newZ = playerDiskToThrow.transform.position.z - z * 0.3f / c;
+        float newX = playerDiskToThrow.transform.position.x - x * 0.3f / c;
         // Both factors are 500 over the distance, so the force has magnitude 500 whatever the
         // range, until the handicap below scales it. Example: an aim point 2 units away along x gives diff (2, 0, 0) and
         // force (500, 0, 0).
@@ -106,8 +99,8 @@ public class BotController : MonoBehaviour
         Vector3 diff = new Vector3(newX, 0, newZ) - botDiskToThrow.transform.position;
         float forceX = diff.x;
         float forceZ = diff.z;
-        float x2 = (forceX) * xNorm;
-        float z2 = (forceZ) * zNorm;
+        float x2 = forceX * xNorm;
+        float z2 = forceZ * zNorm;
 
         // playerWon and playerLost must each hold at least six entries.
         int wonPlayerDisksCount = (GameOverHandler.playerWon[0] ? 1 : 0) +
@@ -182,7 +175,6 @@ public class BotController : MonoBehaviour
                     if (playerDisk != null && playerDisk.transform.position.y > 0 && playerDisk.transform.position.y < 0.8f)
                     {
                         RaycastHit hit;
-                        hit = new RaycastHit();
                         if (Physics.Linecast(botDisk.transform.position, playerDisk.transform.position, out hit))
                         {
                             if (hit.transform.gameObject.name == playerDisk.name)
@@ -219,40 +211,40 @@ public class BotController : MonoBehaviour
             // restored after the loop.
             botDiskToThrow = null;
             
-            string temp = cleanHitPlayerDisks[i];
-            if (temp.Contains("-"))
+            string pair = cleanHitPlayerDisks[i];
+            if (pair.Contains("-"))
             {
                 // Names are split at every '-', so disc names must contain no other hyphen.
-                string[] be = temp.Split(new[] { '-' });
+                string[] discNames = pair.Split(new[] { '-' });
                 // The bot disc is chosen by the digit in its name. Checks run from 1 to 6 and
                 // later ones overwrite, so a name with several digits maps to the highest. A name
                 // with none of 1 to 6 leaves it null.
-                if (be[1].Contains("1"))
+                if (discNames[1].Contains("1"))
                 {
                     botDiskToThrow = botDiscs[0];
                 }
 
-                if (be[1].Contains("2"))
+                if (discNames[1].Contains("2"))
                 {
                     botDiskToThrow = botDiscs[1];
                 }
 
-                if (be[1].Contains("3"))
+                if (discNames[1].Contains("3"))
                 {
                     botDiskToThrow = botDiscs[2];
                 }
 
-                if (be[1].Contains("4"))
+                if (discNames[1].Contains("4"))
                 {
                     botDiskToThrow = botDiscs[3];
                 }
 
-                if (be[1].Contains("5"))
+                if (discNames[1].Contains("5"))
                 {
                     botDiskToThrow = botDiscs[4];
                 }
 
-                if (be[1].Contains("6"))
+                if (discNames[1].Contains("6"))
                 {
                     botDiskToThrow = botDiscs[5];
                 }
@@ -260,45 +252,43 @@ public class BotController : MonoBehaviour
                 // The player slot is chosen by the digit in the player disc name, at index digit
                 // minus one. A name with several digits tests several slots. The six blocks below
                 // differ only in the slot.
-                if (be[0].Contains("1"))
+                if (discNames[0].Contains("1"))
                 {
-                    foreach (GameObject holes in referencePoints)
+                    foreach (GameObject hole in referencePoints)
                     {
                         if (discsPlayer[0] != null)
                         {
                             // The hole must be nearer the player disc than the bot disc. On at
                             // least one of x or z, the player disc must also sit between the hole
                             // and the bot disc.
-                            if (Vector3.Distance(holes.transform.position, botDiskToThrow.transform.position) > Vector3.Distance(holes.transform.position, discsPlayer[0].transform.position))
+                            if (Vector3.Distance(hole.transform.position, botDiskToThrow.transform.position) > Vector3.Distance(hole.transform.position, discsPlayer[0].transform.position))
                             {
-                                if ((holes.transform.position.x < discsPlayer[0].transform.position.x
+                                if ((hole.transform.position.x < discsPlayer[0].transform.position.x
                                                           && discsPlayer[0].transform.position.x < botDiskToThrow.transform.position.x) ||
-                                                         (holes.transform.position.x > discsPlayer[0].transform.position.x
+                                                         (hole.transform.position.x > discsPlayer[0].transform.position.x
                                                           && discsPlayer[0].transform.position.x > botDiskToThrow.transform.position.x) ||
-                                                         (holes.transform.position.z < discsPlayer[0].transform.position.z
+                                                         (hole.transform.position.z < discsPlayer[0].transform.position.z
                                                           && discsPlayer[0].transform.position.z < botDiskToThrow.transform.position.z) ||
-                                                         (holes.transform.position.z > discsPlayer[0].transform.position.z
+                                                         (hole.transform.position.z > discsPlayer[0].transform.position.z
                                                           && discsPlayer[0].transform.position.z > botDiskToThrow.transform.position.z))
                                 {
                                     RaycastHit hit;
-                                    hit = new RaycastHit();
                                     // The first collider from the player disc toward the hole must
                                     // be tagged "hole". Any disc in the way rejects this hole.
-                                    if (Physics.Linecast(discsPlayer[0].transform.position, holes.transform.position, out hit))
+                                    if (Physics.Linecast(discsPlayer[0].transform.position, hole.transform.position, out hit))
                                     {
                                         if (hit.transform.tag == "hole")
                                         {
                                             // The comparison is strict, so on a tie the earlier
                                             // pair and hole keep the spot.
-                                            if (GetAngle(botDiskToThrow.transform.position, discsPlayer[0].transform.position, holes.transform.position) > angle)
+                                            if (GetAngle(botDiskToThrow.transform.position, discsPlayer[0].transform.position, hole.transform.position) > angle)
                                             {
                                                 botDiskSecond = botDiskToThrow;
-                                                angle = GetAngle(botDiskToThrow.transform.position, discsPlayer[0].transform.position, holes.transform.position);
-                                                holeToThrow = holes;
+                                                angle = GetAngle(botDiskToThrow.transform.position, discsPlayer[0].transform.position, hole.transform.position);
+                                                holeToThrow = hole;
                                                 playerDiskToThrow = discsPlayer[0];
-                                                float distanceSquare = Vector3.Distance(holes.transform.position, discsPlayer[0].transform.position);
                                                 canShootDirectlyToPlayerDisk = true;
-                                                print("/*" + botDiskToThrow.name + "/*" + playerDiskToThrow.name + "/*" + holes.name + "/*angle:" + angle);
+                                                print("/*" + botDiskToThrow.name + "/*" + playerDiskToThrow.name + "/*" + hole.name + "/*angle:" + angle);
                                             }
                                         }
                                     }
@@ -308,37 +298,35 @@ public class BotController : MonoBehaviour
                     }
                 }
 
-                if (be[0].Contains("2"))
+                if (discNames[0].Contains("2"))
                 {
-                    foreach (GameObject holes in referencePoints)
+                    foreach (GameObject hole in referencePoints)
                     {
                         if (discsPlayer[1] != null)
                         {
-                            if (Vector3.Distance(holes.transform.position, botDiskToThrow.transform.position) > Vector3.Distance(holes.transform.position, discsPlayer[1].transform.position))
+                            if (Vector3.Distance(hole.transform.position, botDiskToThrow.transform.position) > Vector3.Distance(hole.transform.position, discsPlayer[1].transform.position))
                             {
-                                if ((holes.transform.position.x < discsPlayer[1].transform.position.x
+                                if ((hole.transform.position.x < discsPlayer[1].transform.position.x
                                                           && discsPlayer[1].transform.position.x < botDiskToThrow.transform.position.x) ||
-                                                         (holes.transform.position.x > discsPlayer[1].transform.position.x
+                                                         (hole.transform.position.x > discsPlayer[1].transform.position.x
                                                           && discsPlayer[1].transform.position.x > botDiskToThrow.transform.position.x) ||
-                                                         (holes.transform.position.z < discsPlayer[1].transform.position.z
+                                                         (hole.transform.position.z < discsPlayer[1].transform.position.z
                                                           && discsPlayer[1].transform.position.z < botDiskToThrow.transform.position.z) ||
-                                                         (holes.transform.position.z > discsPlayer[1].transform.position.z
+                                                         (hole.transform.position.z > discsPlayer[1].transform.position.z
                                                           && discsPlayer[1].transform.position.z > botDiskToThrow.transform.position.z))
                                 {
                                     RaycastHit hit;
-                                    hit = new RaycastHit();
-                                    Debug.DrawRay(discsPlayer[1].transform.position, holes.transform.position - discsPlayer[1].transform.position);
-                                    if (Physics.Linecast(discsPlayer[1].transform.position, holes.transform.position, out hit))
+                                    Debug.DrawRay(discsPlayer[1].transform.position, hole.transform.position - discsPlayer[1].transform.position);
+                                    if (Physics.Linecast(discsPlayer[1].transform.position, hole.transform.position, out hit))
                                     {
                                         if (hit.transform.tag == "hole")
                                         {
-                                            if (GetAngle(botDiskToThrow.transform.position, discsPlayer[1].transform.position, holes.transform.position) > angle)
+                                            if (GetAngle(botDiskToThrow.transform.position, discsPlayer[1].transform.position, hole.transform.position) > angle)
                                             {
                                                 botDiskSecond = botDiskToThrow;
-                                                angle = GetAngle(botDiskToThrow.transform.position, discsPlayer[1].transform.position, holes.transform.position);
-                                                holeToThrow = holes;
+                                                angle = GetAngle(botDiskToThrow.transform.position, discsPlayer[1].transform.position, hole.transform.position);
+                                                holeToThrow = hole;
                                                 playerDiskToThrow = discsPlayer[1];
-                                                float distanceSquare = Vector3.Distance(holes.transform.position, discsPlayer[1].transform.position);
                                                 canShootDirectlyToPlayerDisk = true;
                                             }
                                         }
@@ -349,36 +337,34 @@ public class BotController : MonoBehaviour
                     }
                 }
 
-                if (be[0].Contains("3"))
+                if (discNames[0].Contains("3"))
                 {
-                    foreach (GameObject holes in referencePoints)
+                    foreach (GameObject hole in referencePoints)
                     {
                         if (discsPlayer[2] != null)
                         {
-                            if (Vector3.Distance(holes.transform.position, botDiskToThrow.transform.position) > Vector3.Distance(holes.transform.position, discsPlayer[2].transform.position))
+                            if (Vector3.Distance(hole.transform.position, botDiskToThrow.transform.position) > Vector3.Distance(hole.transform.position, discsPlayer[2].transform.position))
                             {
-                                if ((holes.transform.position.x < discsPlayer[2].transform.position.x
+                                if ((hole.transform.position.x < discsPlayer[2].transform.position.x
                                                           && discsPlayer[2].transform.position.x < botDiskToThrow.transform.position.x) ||
-                                                         (holes.transform.position.x > discsPlayer[2].transform.position.x
+                                                         (hole.transform.position.x > discsPlayer[2].transform.position.x
                                                           && discsPlayer[2].transform.position.x > botDiskToThrow.transform.position.x) ||
-                                                         (holes.transform.position.z < discsPlayer[2].transform.position.z
+                                                         (hole.transform.position.z < discsPlayer[2].transform.position.z
                                                           && discsPlayer[2].transform.position.z < botDiskToThrow.transform.position.z) ||
-                                                         (holes.transform.position.z > discsPlayer[2].transform.position.z
+                                                         (hole.transform.position.z > discsPlayer[2].transform.position.z
                                                           && discsPlayer[2].transform.position.z > botDiskToThrow.transform.position.z))
                                 {
                                     RaycastHit hit;
-                                    hit = new RaycastHit();
-                                    if (Physics.Linecast(discsPlayer[2].transform.position, holes.transform.position, out hit))
+                                    if (Physics.Linecast(discsPlayer[2].transform.position, hole.transform.position, out hit))
                                     {
                                         if (hit.transform.tag == "hole")
                                         {
-                                            if (GetAngle(botDiskToThrow.transform.position, discsPlayer[2].transform.position, holes.transform.position) > angle)
+                                            if (GetAngle(botDiskToThrow.transform.position, discsPlayer[2].transform.position, hole.transform.position) > angle)
                                             {
                                                 botDiskSecond = botDiskToThrow;
-                                                angle = GetAngle(botDiskToThrow.transform.position, discsPlayer[2].transform.position, holes.transform.position);
-                                                holeToThrow = holes;
+                                                angle = GetAngle(botDiskToThrow.transform.position, discsPlayer[2].transform.position, hole.transform.position);
+                                                holeToThrow = hole;
                                                 playerDiskToThrow = discsPlayer[2];
-                                                float distanceSquare = Vector3.Distance(holes.transform.position, discsPlayer[2].transform.position);
                                                 canShootDirectlyToPlayerDisk = true;
                                             }
                                         }
@@ -389,36 +375,34 @@ public class BotController : MonoBehaviour
                     }
                 }
 
-                if (be[0].Contains("4"))
+                if (discNames[0].Contains("4"))
                 {
-                    foreach (GameObject holes in referencePoints)
+                    foreach (GameObject hole in referencePoints)
                     {
                         if (discsPlayer[3] != null)
                         {
-                            if (Vector3.Distance(holes.transform.position, botDiskToThrow.transform.position) > Vector3.Distance(holes.transform.position, discsPlayer[3].transform.position))
+                            if (Vector3.Distance(hole.transform.position, botDiskToThrow.transform.position) > Vector3.Distance(hole.transform.position, discsPlayer[3].transform.position))
                             {
-                                if ((holes.transform.position.x < discsPlayer[3].transform.position.x
+                                if ((hole.transform.position.x < discsPlayer[3].transform.position.x
                                                           && discsPlayer[3].transform.position.x < botDiskToThrow.transform.position.x) ||
-                                                         (holes.transform.position.x > discsPlayer[3].transform.position.x
+                                                         (hole.transform.position.x > discsPlayer[3].transform.position.x
                                                           && discsPlayer[3].transform.position.x > botDiskToThrow.transform.position.x) ||
-                                                         (holes.transform.position.z < discsPlayer[3].transform.position.z
+                                                         (hole.transform.position.z < discsPlayer[3].transform.position.z
                                                           && discsPlayer[3].transform.position.z < botDiskToThrow.transform.position.z) ||
-                                                         (holes.transform.position.z > discsPlayer[3].transform.position.z
+                                                         (hole.transform.position.z > discsPlayer[3].transform.position.z
                                                           && discsPlayer[3].transform.position.z > botDiskToThrow.transform.position.z))
                                 {
                                     RaycastHit hit;
-                                    hit = new RaycastHit();
-                                    if (Physics.Linecast(discsPlayer[3].transform.position, holes.transform.position, out hit))
+                                    if (Physics.Linecast(discsPlayer[3].transform.position, hole.transform.position, out hit))
                                     {
                                         if (hit.transform.tag == "hole")
                                         {
-                                            if (GetAngle(botDiskToThrow.transform.position, discsPlayer[3].transform.position, holes.transform.position) > angle)
+                                            if (GetAngle(botDiskToThrow.transform.position, discsPlayer[3].transform.position, hole.transform.position) > angle)
                                             {
                                                 botDiskSecond = botDiskToThrow;
-                                                angle = GetAngle(botDiskToThrow.transform.position, discsPlayer[3].transform.position, holes.transform.position);
-                                                holeToThrow = holes;
+                                                angle = GetAngle(botDiskToThrow.transform.position, discsPlayer[3].transform.position, hole.transform.position);
+                                                holeToThrow = hole;
                                                 playerDiskToThrow = discsPlayer[3];
-                                                float distanceSquare = Vector3.Distance(holes.transform.position, discsPlayer[3].transform.position);
                                                 canShootDirectlyToPlayerDisk = true;
                                             }
                                         }
@@ -428,36 +412,34 @@ public class BotController : MonoBehaviour
                         }
                     }
                 }
-                if (be[0].Contains("5"))
+                if (discNames[0].Contains("5"))
                 {
-                    foreach (GameObject holes in referencePoints)
+                    foreach (GameObject hole in referencePoints)
                     {
                         if (discsPlayer[4] != null)
                         {
-                            if (Vector3.Distance(holes.transform.position, botDiskToThrow.transform.position) > Vector3.Distance(holes.transform.position, discsPlayer[4].transform.position))
+                            if (Vector3.Distance(hole.transform.position, botDiskToThrow.transform.position) > Vector3.Distance(hole.transform.position, discsPlayer[4].transform.position))
                             {
-                                if ((holes.transform.position.x < discsPlayer[4].transform.position.x
+                                if ((hole.transform.position.x < discsPlayer[4].transform.position.x
                                                          && discsPlayer[4].transform.position.x < botDiskToThrow.transform.position.x) ||
-                                                        (holes.transform.position.x > discsPlayer[4].transform.position.x
+                                                        (hole.transform.position.x > discsPlayer[4].transform.position.x
                                                          && discsPlayer[4].transform.position.x > botDiskToThrow.transform.position.x) ||
-                                                        (holes.transform.position.z < discsPlayer[4].transform.position.z
+                                                        (hole.transform.position.z < discsPlayer[4].transform.position.z
                                                          && discsPlayer[4].transform.position.z < botDiskToThrow.transform.position.z) ||
-                                                        (holes.transform.position.z > discsPlayer[4].transform.position.z
+                                                        (hole.transform.position.z > discsPlayer[4].transform.position.z
                                                          && discsPlayer[4].transform.position.z > botDiskToThrow.transform.position.z))
                                 {
                                     RaycastHit hit;
-                                    hit = new RaycastHit();
-                                    if (Physics.Linecast(discsPlayer[4].transform.position, holes.transform.position, out hit))
+                                    if (Physics.Linecast(discsPlayer[4].transform.position, hole.transform.position, out hit))
                                     {
                                         if (hit.transform.tag == "hole")
                                         {
-                                            if (GetAngle(botDiskToThrow.transform.position, discsPlayer[4].transform.position, holes.transform.position) > angle)
+                                            if (GetAngle(botDiskToThrow.transform.position, discsPlayer[4].transform.position, hole.transform.position) > angle)
                                             {
                                                 botDiskSecond = botDiskToThrow;
-                                                angle = GetAngle(botDiskToThrow.transform.position, discsPlayer[4].transform.position, holes.transform.position);
-                                                holeToThrow = holes;
+                                                angle = GetAngle(botDiskToThrow.transform.position, discsPlayer[4].transform.position, hole.transform.position);
+                                                holeToThrow = hole;
                                                 playerDiskToThrow = discsPlayer[4];
-                                                float distanceSquare = Vector3.Distance(holes.transform.position, discsPlayer[4].transform.position);
                                                 canShootDirectlyToPlayerDisk = true;
                                             }
                                         }
@@ -467,36 +449,34 @@ public class BotController : MonoBehaviour
                         }
                     }
                 }
-                if (be[0].Contains("6"))
+                if (discNames[0].Contains("6"))
                 {
-                    foreach (GameObject holes in referencePoints)
+                    foreach (GameObject hole in referencePoints)
                     {
                         if (discsPlayer[5] != null)
                         {
-                            if (Vector3.Distance(holes.transform.position, botDiskToThrow.transform.position) > Vector3.Distance(holes.transform.position, discsPlayer[5].transform.position))
+                            if (Vector3.Distance(hole.transform.position, botDiskToThrow.transform.position) > Vector3.Distance(hole.transform.position, discsPlayer[5].transform.position))
                             {
-                                if ((holes.transform.position.x < discsPlayer[5].transform.position.x
+                                if ((hole.transform.position.x < discsPlayer[5].transform.position.x
                                      && discsPlayer[5].transform.position.x < botDiskToThrow.transform.position.x) ||
-                                    (holes.transform.position.x > discsPlayer[5].transform.position.x
+                                    (hole.transform.position.x > discsPlayer[5].transform.position.x
                                      && discsPlayer[5].transform.position.x > botDiskToThrow.transform.position.x) ||
-                                    (holes.transform.position.z < discsPlayer[5].transform.position.z
+                                    (hole.transform.position.z < discsPlayer[5].transform.position.z
                                      && discsPlayer[5].transform.position.z < botDiskToThrow.transform.position.z) ||
-                                    (holes.transform.position.z > discsPlayer[5].transform.position.z
+                                    (hole.transform.position.z > discsPlayer[5].transform.position.z
                                      && discsPlayer[5].transform.position.z > botDiskToThrow.transform.position.z))
                                 {
                                     RaycastHit hit;
-                                    hit = new RaycastHit();
-                                    if (Physics.Linecast(discsPlayer[5].transform.position, holes.transform.position, out hit))
+                                    if (Physics.Linecast(discsPlayer[5].transform.position, hole.transform.position, out hit))
                                     {
                                         if (hit.transform.tag == "hole")
                                         {
-                                            if (GetAngle(botDiskToThrow.transform.position, discsPlayer[5].transform.position, holes.transform.position) > angle)
+                                            if (GetAngle(botDiskToThrow.transform.position, discsPlayer[5].transform.position, hole.transform.position) > angle)
                                             {
                                                 botDiskSecond = botDiskToThrow;
-                                                angle = GetAngle(botDiskToThrow.transform.position, discsPlayer[5].transform.position, holes.transform.position);
-                                                holeToThrow = holes;
+                                                angle = GetAngle(botDiskToThrow.transform.position, discsPlayer[5].transform.position, hole.transform.position);
+                                                holeToThrow = hole;
                                                 playerDiskToThrow = discsPlayer[5];
-                                                float distanceSquare = Vector3.Distance(holes.transform.position, discsPlayer[5].transform.position);
                                                 canShootDirectlyToPlayerDisk = true;
                                             }
                                         }
@@ -519,17 +499,17 @@ public class BotController : MonoBehaviour
 
     /// <summary>
     /// Angle in degrees at vec2 between vec1 and vec3 on the x-z plane, by the law of cosines. y is
-    /// ignored, and negating z does not change the squares. 57.29578 converts radians to degrees.
+    /// ignored.
     /// Example: (0,0,0), (1,0,0), (2,0,0) give a = 1, b = 1, c = 2, cosine -1, so 180 degrees, a
     /// straight line. If vec2 coincides with either other point, a or b is zero and the result is
     /// NaN, which fails every greater-than test in the caller.
     /// </summary>
     public static float GetAngle(Vector3 vec1, Vector3 vec2, Vector3 vec3)
     {
-        float a = Mathf.Sqrt(Mathf.Pow(vec2.x - vec1.x, 2) + Mathf.Pow(-vec2.z - -vec1.z, 2));
-        float b = Mathf.Sqrt(Mathf.Pow(vec3.x - vec2.x, 2) + Mathf.Pow(-vec3.z - -vec2.z, 2));
-        float c = Mathf.Sqrt(Mathf.Pow(vec3.x - vec1.x, 2) + Mathf.Pow(-vec3.z - -vec1.z, 2));
-        float angle = Mathf.Acos((a * a + b * b - c * c) / (2 * a * b)) * 57.29578f;
+        float a = Mathf.Sqrt(Mathf.Pow(vec2.x - vec1.x, 2) + Mathf.Pow(vec2.z - vec1.z, 2));
+        float b = Mathf.Sqrt(Mathf.Pow(vec3.x - vec2.x, 2) + Mathf.Pow(vec3.z - vec2.z, 2));
+        float c = Mathf.Sqrt(Mathf.Pow(vec3.x - vec1.x, 2) + Mathf.Pow(vec3.z - vec1.z, 2));
+        float angle = Mathf.Acos((a * a + b * b - c * c) / (2 * a * b)) * Mathf.Rad2Deg;
         return angle;
     }
 }
