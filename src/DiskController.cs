@@ -12,7 +12,7 @@ public class DiskController : MonoBehaviour
 {
 
 	private Vector3 initialDiskPosition;
-	private GameObject tempDisk;
+	private GameObject selectedDisk;
 	private Vector3 startVertex;
 	private Vector3 mousePos;
 	private bool dragging;
@@ -78,7 +78,7 @@ public class DiskController : MonoBehaviour
 
 			if (hit.transform.gameObject != null) {
 				if (hit.transform.tag == "disk") {
-					tempDisk = hit.transform.gameObject;
+					selectedDisk = hit.transform.gameObject;
 					// Arrow set is chosen by the first digit found in the disk's name, checked in
 					// order 1 to 6; a name holding no digit 1-6 keeps the previous arrow set.
 					if (hit.transform.gameObject.name.Contains ("1")) {
@@ -135,38 +135,38 @@ public class DiskController : MonoBehaviour
 					initialSecondTouchPosition = new Vector3 (cTouches [1].position.x, cTouches [1].position.y, 0);
 					getInitialSecondTouchPos = false;
 				}
-				Vector3 playerDiscScreenPos = Camera.main.WorldToScreenPoint (tempDisk.transform.position);
+				Vector3 playerDiscScreenPos = Camera.main.WorldToScreenPoint (selectedDisk.transform.position);
 				Vector3 mousePosition = new Vector3 (cTouches [1].position.x, cTouches [1].position.y, 0) - initialSecondTouchPosition;
 				print ("diff vector:" + mousePosition);
-				float tDistance = Vector3.Distance (new Vector3 (cTouches [1].position.x, cTouches [1].position.y, 0), initialSecondTouchPosition);
+				float pullDistance = Vector3.Distance (new Vector3 (cTouches [1].position.x, cTouches [1].position.y, 0), initialSecondTouchPosition);
 				// Under 40 pixels of movement the shot is cancelled: the arrow hides, the scale
 				// resets to 1 and the pending two-finger shot is cleared.
-				if (tDistance < 40f) {
+				if (pullDistance < 40f) {
 					activeArrow.SetActive (false);
 					activeArrowScaler.transform.localScale = new Vector3 (1f, 1f, 0.6f);
 					shouldFireFromSecondTouch = false;
 				} else {
 					activeArrow.SetActive (true);
-					// TMP caps the scale growth per player type (default 2). Scale is distance *
-					// 0.01, so 150 px gives 1.5; growth stops once x reaches TMP, after which only
+					// maxArrowScale caps the scale growth per player type (default 2). Scale is distance *
+					// 0.01, so 150 px gives 1.5; growth stops once x reaches maxArrowScale, after which only
 					// a shorter pull rescales it.
-					float TMP = 2f;
+					float maxArrowScale = 2f;
 					if (this.playerType == 1) {
-						TMP = 1f;
+						maxArrowScale = 1f;
 					} else if (this.playerType == 2) {
-						TMP = 2f;
+						maxArrowScale = 2f;
 					} else if (this.playerType == 3) {
-						TMP = 1f;
+						maxArrowScale = 1f;
 					} else if (this.playerType == 4) {
-						TMP = 3f;
+						maxArrowScale = 3f;
 					}
 
-					if (activeArrowScaler.transform.localScale.x < TMP) {
-						activeArrowScaler.transform.localScale = new Vector3 (tDistance * 0.01f, 1f, 0.6f);
-						tempDist = tDistance;
+					if (activeArrowScaler.transform.localScale.x < maxArrowScale) {
+						activeArrowScaler.transform.localScale = new Vector3 (pullDistance * 0.01f, 1f, 0.6f);
+						tempDist = pullDistance;
 					}
-					if (tDistance < tempDist) {
-						activeArrowScaler.transform.localScale = new Vector3 (tDistance * 0.01f, 1f, 0.6f);
+					if (pullDistance < tempDist) {
+						activeArrowScaler.transform.localScale = new Vector3 (pullDistance * 0.01f, 1f, 0.6f);
 					}
 					shouldFireFromSecondTouch = true;
 					print ("made the boolean true");
@@ -177,10 +177,10 @@ public class DiskController : MonoBehaviour
 				// Both components are negated relative to the one-finger case, so the arrow points
 				// opposite to the second finger's pull.
 				activeArrow.transform.rotation = Quaternion.Euler (new Vector3 (0, (Mathf.Atan2 (-mousePosition.y, mousePosition.x)) * 180 / Mathf.PI, 0));
-				activeArrow.transform.localPosition = new Vector3 (0, 0, 0);
+				activeArrow.transform.localPosition = Vector3.zero;
 				// Between 40 and 50 pixels the scale is updated but no shot is armed, as a one-finger
 				// release within 50 pixels does not fire.
-				if (tDistance < 50f) {
+				if (pullDistance < 50f) {
 					activeArrow.SetActive (false);
 					shouldFireFromSecondTouch = false;
 					return;
@@ -188,82 +188,81 @@ public class DiskController : MonoBehaviour
 				activeArrow.SetActive (true);
 				// Force per unit of arrow scale; e.g. scale 1.5 with 600 gives 900 along the unit
 				// pull direction.
-				float playerTHRMforce = 200;
+				float forcePerScale = 200;
 				if (playerType == 1) {
-					playerTHRMforce = 600f;
+					forcePerScale = 600f;
 				} else if (playerType == 2) {
-					playerTHRMforce = 600f;
+					forcePerScale = 600f;
 				} else if (playerType == 3) {
-					playerTHRMforce = 1800f;
+					forcePerScale = 1800f;
 				} else if (playerType == 4) {
-					playerTHRMforce = 200;
+					forcePerScale = 200;
 				}
 				float magnitude = Vector3.Magnitude (new Vector3 (mousePosition.x, mousePosition.y, 0));
-				float THRMforce = activeArrowScaler.transform.localScale.x * playerTHRMforce;
+				float shotForce = activeArrowScaler.transform.localScale.x * forcePerScale;
 				print ("force vector2touch:" + mousePosition);
 				print ("magni:" + magnitude);
-				print ("THRM:" + THRMforce);
+				print ("THRM:" + shotForce);
 
 				// Force is stored rather than applied; it is used when every finger has lifted.
 				// magnitude is at least 50 here, so the division is never by zero.
-				secondTouchX = (-mousePosition.x) / magnitude * THRMforce;
-				secondTouchZ = (-mousePosition.y) / magnitude * THRMforce;
+				secondTouchX = (-mousePosition.x) / magnitude * shotForce;
+				secondTouchZ = (-mousePosition.y) / magnitude * shotForce;
 				return;
 			} else if (cTouches.Length == 1 && !shouldFireFromSecondTouch) {
 				// Asks the next two-finger frame to record a new anchor for the second finger.
 				getInitialSecondTouchPos = true;
-				Vector3 playerDiscScreenPos = Camera.main.WorldToScreenPoint (tempDisk.transform.position);
-				getInitialSecondTouchPos = true;
+				Vector3 playerDiscScreenPos = Camera.main.WorldToScreenPoint (selectedDisk.transform.position);
 				// Screen-space offset from the disk to the pointer; x maps to world X and y to
 				// world Z when the force is applied.
 				Vector3 mousePosition = Input.mousePosition - playerDiscScreenPos;
-				float tDistance = Vector3.Distance (Input.mousePosition, playerDiscScreenPos);
-				if (tDistance < 50f) {
+				float pullDistance = Vector3.Distance (Input.mousePosition, playerDiscScreenPos);
+				if (pullDistance < 50f) {
 					activeArrow.SetActive (false);
 					activeArrowScaler.transform.localScale = new Vector3 (1f, 1f, 0.6f);
 				} else {
 					activeArrow.SetActive (true);
-					float TMP = 2f;
+					float maxArrowScale = 2f;
 					if (this.playerType == 1) {
-						TMP = 1f;
+						maxArrowScale = 1f;
 					} else if (this.playerType == 2) {
-						TMP = 2f;
+						maxArrowScale = 2f;
 					} else if (this.playerType == 3) {
-						TMP = 1f;
+						maxArrowScale = 1f;
 					} else if (this.playerType == 4) {
-						TMP = 3f;
+						maxArrowScale = 3f;
 					}
 
 
-					// Uses <= where the two-finger branch uses <, so a scale exactly at TMP still
+					// Uses <= where the two-finger branch uses <, so a scale exactly at maxArrowScale still
 					// follows the finger here.
-					if (activeArrowScaler.transform.localScale.x <= TMP) {
-						activeArrowScaler.transform.localScale = new Vector3 (tDistance * 0.01f, 1f, 0.6f);
-						tempDist = tDistance;
+					if (activeArrowScaler.transform.localScale.x <= maxArrowScale) {
+						activeArrowScaler.transform.localScale = new Vector3 (pullDistance * 0.01f, 1f, 0.6f);
+						tempDist = pullDistance;
 					}
-					if (tDistance < tempDist) {
-						activeArrowScaler.transform.localScale = new Vector3 (tDistance * 0.01f, 1f, 0.6f);
+					if (pullDistance < tempDist) {
+						activeArrowScaler.transform.localScale = new Vector3 (pullDistance * 0.01f, 1f, 0.6f);
 					}
 				}
 				activeArrowHead.transform.position = activeArrowHeadRef.transform.position;
 				activeArrow.transform.rotation = Quaternion.Euler (new Vector3 (0, (Mathf.Atan2 (mousePosition.y, -mousePosition.x)) * 180 / Mathf.PI, 0));
-				activeArrow.transform.localPosition = new Vector3 (0, 0, 0);
+				activeArrow.transform.localPosition = Vector3.zero;
 				if (Input.GetMouseButtonUp (0)) {
 					dragging = false;
 					float magnitude = Vector3.Magnitude (new Vector3 (mousePosition.x, mousePosition.y, 0));
-					float playerTHRMforce = 200;
+					float forcePerScale = 200;
 					if (playerType == 1) {
-						playerTHRMforce = 600f;
+						forcePerScale = 600f;
 					} else if (playerType == 2) {
-						playerTHRMforce = 600f;
+						forcePerScale = 600f;
 					} else if (playerType == 3) {
-						playerTHRMforce = 1800f;
+						forcePerScale = 1800f;
 					} else if (playerType == 4) {
-						playerTHRMforce = 200;
+						forcePerScale = 200;
 					}
-					float THRMforce = activeArrowScaler.transform.localScale.x * playerTHRMforce;
+					float shotForce = activeArrowScaler.transform.localScale.x * forcePerScale;
 					// A release within 50 pixels of the disk ends the drag without firing.
-					if (tDistance < 50f) {
+					if (pullDistance < 50f) {
 						activeArrow.SetActive (false);
 						
 						return;
@@ -271,8 +270,8 @@ public class DiskController : MonoBehaviour
 					activeArrow.SetActive (true);
 					print ("force vector:" + mousePosition);
 					print ("magni:" + magnitude);
-					print ("THRM:" + THRMforce);
-					tempDisk.GetComponent<Rigidbody> ().AddForce (new Vector3 ((mousePosition.x) / magnitude * THRMforce, 0, (mousePosition.y) / magnitude * THRMforce));
+					print ("THRM:" + shotForce);
+					selectedDisk.GetComponent<Rigidbody> ().AddForce (new Vector3 ((mousePosition.x) / magnitude * shotForce, 0, (mousePosition.y) / magnitude * shotForce));
 					foreach (GameObject glow in glows) {
 						if (glow != null) {
 							glow.SetActive (false);
@@ -281,7 +280,7 @@ public class DiskController : MonoBehaviour
 					// Static flag read by other scripts to know a shot was taken; the ceiling is
 					// raised afterwards except in tutorial scenes.
 					playerMadeShot = true;
-					tempDisk = null;
+					selectedDisk = null;
 					activeArrow.SetActive (false);
 					if (!SceneManager.GetActiveScene ().name.Contains ("Tutorial")) {
 						ceiling.SetActive (true);
@@ -294,7 +293,7 @@ public class DiskController : MonoBehaviour
 				dragging = false;
 				print ("last worked with force:" + secondTouchX + "," + secondTouchZ);
 				shouldFireFromSecondTouch = false;
-				tempDisk.GetComponent<Rigidbody> ().AddForce (new Vector3 (secondTouchX, 0, secondTouchZ));
+				selectedDisk.GetComponent<Rigidbody> ().AddForce (new Vector3 (secondTouchX, 0, secondTouchZ));
 				foreach (GameObject glow in glows) {
 					if (glow != null) {
 						glow.SetActive (false);
@@ -305,7 +304,7 @@ public class DiskController : MonoBehaviour
 					ceiling.SetActive (true);
 				}
 
-				tempDisk = null;
+				selectedDisk = null;
 				activeArrow.SetActive (false);
 			} else if (cTouches.Length == 0) {
 				// Every finger lifted with no shot armed: the drag ends without a shot.

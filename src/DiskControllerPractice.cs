@@ -10,7 +10,7 @@ public class DiskControllerPractice : MonoBehaviour
 {
 
 	private Vector3 initialDiskPosition;
-	private GameObject tempDisk;
+	private GameObject selectedDisk;
 	private Vector3 startVertex;
 	private Vector3 mousePos;
 	private bool dragging;
@@ -101,7 +101,7 @@ public class DiskControllerPractice : MonoBehaviour
 			if (GameControllerPractice.turnNotifier == 0) {
 
 				if (hit.transform.gameObject != null && hit.transform.tag == "disk") {
-					tempDisk = hit.transform.gameObject;
+					selectedDisk = hit.transform.gameObject;
 					if (hit.transform.gameObject.name.Contains ("1")) {
 						activeArrow = arrowDisk1;
 						activeArrowScaler = arrowScaler1;
@@ -144,7 +144,7 @@ public class DiskControllerPractice : MonoBehaviour
 				// Bot disks use the same digit-in-name lookup as player disks, mapped to the bot
 				// arrow objects.
 				if (hit.transform.gameObject != null && hit.transform.tag == "diskBot") {
-				tempDisk = hit.transform.gameObject;
+				selectedDisk = hit.transform.gameObject;
 				if (hit.transform.gameObject.name.Contains ("1")) {
 					activeArrow = botarrowDisk1;
 					activeArrowScaler = botarrowScaler1;
@@ -190,36 +190,36 @@ public class DiskControllerPractice : MonoBehaviour
 					initialSecondTouchPosition = new Vector3 (cTouches [1].position.x, cTouches [1].position.y, 0);
 					getInitialSecondTouchPos = false;
 				}
-				Vector3 playerDiscScreenPos = Camera.main.WorldToScreenPoint (tempDisk.transform.position);
+				Vector3 playerDiscScreenPos = Camera.main.WorldToScreenPoint (selectedDisk.transform.position);
 				Vector3 mousePosition = new Vector3 (cTouches [1].position.x, cTouches [1].position.y, 0) - initialSecondTouchPosition;
-				float tDistance = Vector3.Distance (new Vector3 (cTouches [1].position.x, cTouches [1].position.y, 0), initialSecondTouchPosition);
+				float pullDistance = Vector3.Distance (new Vector3 (cTouches [1].position.x, cTouches [1].position.y, 0), initialSecondTouchPosition);
 				// Two-finger aiming follows the same thresholds as DiskController: under 40 px
 				// cancels, 40-50 px hides the arrow and arms no shot.
-				if (tDistance < 40f) {
+				if (pullDistance < 40f) {
 					activeArrow.SetActive (false);
 					activeArrowScaler.transform.localScale = new Vector3 (1f, 1f, 0.6f);
 					shouldFireFromSecondTouch = false;
 				} else {
 					activeArrow.SetActive (true);
-					float TMP = 2f;
+					float maxArrowScale = 2f;
 					if (this.playerType == 1) {
-						TMP = 1f;
+						maxArrowScale = 1f;
 					} else if (this.playerType == 2) {
-						TMP = 2f;
+						maxArrowScale = 2f;
 					} else if (this.playerType == 3) {
-						TMP = 1f;
+						maxArrowScale = 1f;
 					} else if (this.playerType == 4) {
-						TMP = 3f;
+						maxArrowScale = 3f;
 					}
 
 					// Growth stops once scale x reaches the per-type cap; after that only a
 					// shorter pull lowers the scale.
-					if (activeArrowScaler.transform.localScale.x < TMP) {
-						activeArrowScaler.transform.localScale = new Vector3 (tDistance * 0.01f, 1f, 0.6f);
-						tempDist = tDistance;
+					if (activeArrowScaler.transform.localScale.x < maxArrowScale) {
+						activeArrowScaler.transform.localScale = new Vector3 (pullDistance * 0.01f, 1f, 0.6f);
+						tempDist = pullDistance;
 					}
-					if (tDistance < tempDist) {
-						activeArrowScaler.transform.localScale = new Vector3 (tDistance * 0.01f, 1f, 0.6f);
+					if (pullDistance < tempDist) {
+						activeArrowScaler.transform.localScale = new Vector3 (pullDistance * 0.01f, 1f, 0.6f);
 					}
 					shouldFireFromSecondTouch = true;
 				}
@@ -227,8 +227,8 @@ public class DiskControllerPractice : MonoBehaviour
 
 				activeArrowHead.transform.position = activeArrowHeadRef.transform.position;
 				activeArrow.transform.rotation = Quaternion.Euler (new Vector3 (0, (Mathf.Atan2 (-mousePosition.y, mousePosition.x)) * 180 / Mathf.PI, 0));
-				activeArrow.transform.localPosition = new Vector3 (0, 0, 0);
-				if (tDistance < 50f) {
+				activeArrow.transform.localPosition = Vector3.zero;
+				if (pullDistance < 50f) {
 					activeArrow.SetActive (false);
 					shouldFireFromSecondTouch = false;
 					return;
@@ -236,79 +236,78 @@ public class DiskControllerPractice : MonoBehaviour
 				activeArrow.SetActive (true);
 				// Default 200 applies when playerType is not 1-4, including the 0 returned for an
 				// unset preference.
-				float playerTHRMforce = 200;
+				float forcePerScale = 200;
 				if (playerType == 1) {
-					playerTHRMforce = 600f;
+					forcePerScale = 600f;
 				} else if (playerType == 2) {
-					playerTHRMforce = 600f;
+					forcePerScale = 600f;
 				} else if (playerType == 3) {
-					playerTHRMforce = 1800f;
+					forcePerScale = 1800f;
 				} else if (playerType == 4) {
-					playerTHRMforce = 200;
+					forcePerScale = 200;
 				}
 				float magnitude = Vector3.Magnitude (new Vector3 (mousePosition.x, mousePosition.y, 0));
-				float THRMforce = activeArrowScaler.transform.localScale.x * playerTHRMforce;
+				float shotForce = activeArrowScaler.transform.localScale.x * forcePerScale;
 
 				// Stored force points opposite to the second finger's pull; magnitude is at least
 				// 50 here.
-				secondTouchX = (-mousePosition.x) / magnitude * THRMforce;
-				secondTouchZ = (-mousePosition.y) / magnitude * THRMforce;
+				secondTouchX = (-mousePosition.x) / magnitude * shotForce;
+				secondTouchZ = (-mousePosition.y) / magnitude * shotForce;
 				return;
 			} else if (cTouches.Length == 1 && !shouldFireFromSecondTouch) {
 				getInitialSecondTouchPos = true;
-				Vector3 playerDiscScreenPos = Camera.main.WorldToScreenPoint (tempDisk.transform.position);
-				getInitialSecondTouchPos = true;
+				Vector3 playerDiscScreenPos = Camera.main.WorldToScreenPoint (selectedDisk.transform.position);
 				Vector3 mousePosition = Input.mousePosition - playerDiscScreenPos;
-				float tDistance = Vector3.Distance (Input.mousePosition, playerDiscScreenPos);
-				if (tDistance < 50f) {
+				float pullDistance = Vector3.Distance (Input.mousePosition, playerDiscScreenPos);
+				if (pullDistance < 50f) {
 					activeArrow.SetActive (false);
 					activeArrowScaler.transform.localScale = new Vector3 (1f, 1f, 0.6f);
 				} else {
 					activeArrow.SetActive (true);
-					float TMP = 2f;
+					float maxArrowScale = 2f;
 					if (this.playerType == 1) {
-						TMP = 1f;
+						maxArrowScale = 1f;
 					} else if (this.playerType == 2) {
-						TMP = 2f;
+						maxArrowScale = 2f;
 					} else if (this.playerType == 3) {
-						TMP = 1f;
+						maxArrowScale = 1f;
 					} else if (this.playerType == 4) {
-						TMP = 3f;
+						maxArrowScale = 3f;
 					}
 
-					if (activeArrowScaler.transform.localScale.x <= TMP) {
-						activeArrowScaler.transform.localScale = new Vector3 (tDistance * 0.01f, 1f, 0.6f);
-						tempDist = tDistance;
+					if (activeArrowScaler.transform.localScale.x <= maxArrowScale) {
+						activeArrowScaler.transform.localScale = new Vector3 (pullDistance * 0.01f, 1f, 0.6f);
+						tempDist = pullDistance;
 					}
-					if (tDistance < tempDist) {
-						activeArrowScaler.transform.localScale = new Vector3 (tDistance * 0.01f, 1f, 0.6f);
+					if (pullDistance < tempDist) {
+						activeArrowScaler.transform.localScale = new Vector3 (pullDistance * 0.01f, 1f, 0.6f);
 					}
 				}
 				activeArrowHead.transform.position = activeArrowHeadRef.transform.position;
 				activeArrow.transform.rotation = Quaternion.Euler (new Vector3 (0, (Mathf.Atan2 (mousePosition.y, -mousePosition.x)) * 180 / Mathf.PI, 0));
-				activeArrow.transform.localPosition = new Vector3 (0, 0, 0);
+				activeArrow.transform.localPosition = Vector3.zero;
 				if (Input.GetMouseButtonUp (0)) {
 					dragging = false;
 					float magnitude = Vector3.Magnitude (new Vector3 (mousePosition.x, mousePosition.y, 0));
-					float playerTHRMforce = 200;
+					float forcePerScale = 200;
 					if (playerType == 1) {
-						playerTHRMforce = 600f;
+						forcePerScale = 600f;
 					} else if (playerType == 2) {
-						playerTHRMforce = 600f;
+						forcePerScale = 600f;
 					} else if (playerType == 3) {
-						playerTHRMforce = 1800f;
+						forcePerScale = 1800f;
 					} else if (playerType == 4) {
-						playerTHRMforce = 200;
+						forcePerScale = 200;
 					}
-					float THRMforce = activeArrowScaler.transform.localScale.x * playerTHRMforce;
+					float shotForce = activeArrowScaler.transform.localScale.x * forcePerScale;
 					// Short release within 50 px ends the drag without a shot.
-					if (tDistance < 50f) {
+					if (pullDistance < 50f) {
 						activeArrow.SetActive (false);
 
 						return;
 					}
 					activeArrow.SetActive (true);
-					tempDisk.GetComponent<Rigidbody> ().AddForce (new Vector3 ((mousePosition.x) / magnitude * THRMforce, 0, (mousePosition.y) / magnitude * THRMforce));
+					selectedDisk.GetComponent<Rigidbody> ().AddForce (new Vector3 ((mousePosition.x) / magnitude * shotForce, 0, (mousePosition.y) / magnitude * shotForce));
 					foreach (GameObject glow in glows) {
 						if (glow != null) {
 							glow.SetActive (false);
@@ -326,7 +325,7 @@ public class DiskControllerPractice : MonoBehaviour
 					} else {
 						botMadeShot = true;
 					}
-					tempDisk = null;
+					selectedDisk = null;
 					activeArrow.SetActive (false);
 				}
 			}
@@ -336,7 +335,7 @@ public class DiskControllerPractice : MonoBehaviour
 				dragging = false;
 				print ("last worked with force:" + secondTouchX + "," + secondTouchZ);
 				shouldFireFromSecondTouch = false;
-				tempDisk.GetComponent<Rigidbody> ().AddForce (new Vector3 (secondTouchX, 0, secondTouchZ));
+				selectedDisk.GetComponent<Rigidbody> ().AddForce (new Vector3 (secondTouchX, 0, secondTouchZ));
 				foreach (GameObject glow in glows) {
 					if (glow != null) {
 						glow.SetActive (false);
@@ -353,7 +352,7 @@ public class DiskControllerPractice : MonoBehaviour
 					botMadeShot = true;
 				}
 
-				tempDisk = null;
+				selectedDisk = null;
 				activeArrow.SetActive (false);
 			} else if (cTouches.Length == 0) {
 				// Every finger lifted with no shot armed: the drag ends without a shot.
