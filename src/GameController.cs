@@ -15,8 +15,8 @@ public class GameController : MonoBehaviour
     public Camera mainCam;
     
     public List<GameObject> discs;
-    private List<GameObject> discs2;
-    private List<Vector3> posses;
+    private List<GameObject> unplacedDiscs;
+    private List<Vector3> positions;
     public Image playerTimer;
     public Image botTimer;
     public GameObject ceiling;
@@ -70,34 +70,34 @@ public class GameController : MonoBehaviour
         firstTurn = true;
 
         //Randomize disk positions
-        discs2 = new List<GameObject>();
+        unplacedDiscs = new List<GameObject>();
         foreach (var item in discs)
         {
-            discs2.Add(item);
+            unplacedDiscs.Add(item);
         }
 
-        posses = new List<Vector3>();
-        posses.Add(pos1);
-        posses.Add(pos2);
-        posses.Add(pos3);
-        posses.Add(pos4);
-        posses.Add(pos5);
-        posses.Add(pos6);
-        posses.Add(pos7);
-        posses.Add(pos8);
-        posses.Add(pos9);
-        posses.Add(pos10);
-        posses.Add(pos11);
-        posses.Add(pos12);
+        positions = new List<Vector3>();
+        positions.Add(pos1);
+        positions.Add(pos2);
+        positions.Add(pos3);
+        positions.Add(pos4);
+        positions.Add(pos5);
+        positions.Add(pos6);
+        positions.Add(pos7);
+        positions.Add(pos8);
+        positions.Add(pos9);
+        positions.Add(pos10);
+        positions.Add(pos11);
+        positions.Add(pos12);
 
         // Takes a random remaining disc for each slot and removes it, which shuffles the discs
         // across the spots. This requires at least 12 discs in the list; any extra discs keep
         // their positions.
         for (int i = 0; i < 12; i++)
         {
-            int d = Random.Range(0, discs2.Count);
-            discs2[d].transform.position = posses[i];
-            discs2.Remove(discs2[d]);
+            int d = Random.Range(0, unplacedDiscs.Count);
+            unplacedDiscs[d].transform.position = positions[i];
+            unplacedDiscs.Remove(unplacedDiscs[d]);
         }
 
         botEmojiOneTime = true;

@@ -12,14 +12,14 @@ public class GameControllerPractice : MonoBehaviour
 
     public List<GameObject> discs;
 
-    List<GameObject> discs2;
+    List<GameObject> unplacedDiscs;
 
 
-    List<Vector3> posses;
+    List<Vector3> positions;
 
     /// <summary>
     /// Twelve fixed starting spots, all at the same height so discs rest on the board. Their order
-    /// in posses, not their numbering, decides which spot is filled first.
+    /// in positions, not their numbering, decides which spot is filled first.
     /// </summary>
     Vector3 pos1 = new Vector3(0f, 0.3714166f, -1.1f);
     Vector3 pos9 = new Vector3(0f, 0.3714166f, 1.1f);
@@ -59,40 +59,40 @@ public class GameControllerPractice : MonoBehaviour
     void Start()
     {
         firstTurn = true;
-        // discs2 is a copy because placement removes entries, and the public discs list must stay
-        // whole.
-        discs2 = new List<GameObject>();
+        // unplacedDiscs is a copy because placement removes entries, and the public discs list
+        // must stay whole.
+        unplacedDiscs = new List<GameObject>();
 
         foreach (var item in discs)
         {
-            discs2.Add(item);
+            unplacedDiscs.Add(item);
         }
 
-        posses = new List<Vector3>();
+        positions = new List<Vector3>();
 
-        posses.Add(pos1);
-        posses.Add(pos2);
-        posses.Add(pos3);
-        posses.Add(pos4);
-        posses.Add(pos5);
-        posses.Add(pos6);
-        posses.Add(pos7);
-        posses.Add(pos8);
-        posses.Add(pos9);
-        posses.Add(pos10);
-        posses.Add(pos11);
-        posses.Add(pos12);
+        positions.Add(pos1);
+        positions.Add(pos2);
+        positions.Add(pos3);
+        positions.Add(pos4);
+        positions.Add(pos5);
+        positions.Add(pos6);
+        positions.Add(pos7);
+        positions.Add(pos8);
+        positions.Add(pos9);
+        positions.Add(pos10);
+        positions.Add(pos11);
+        positions.Add(pos12);
 
         // Each pass puts a randomly chosen remaining disc on the next fixed spot and removes it
         // from the working copy, so no disc is placed twice. This needs at least 12 entries in
         // discs; with fewer, Random.Range(0, 0) returns 0 and indexing the empty list throws.
         for (int i = 0; i < 12; i++)
         {
-            int rnd = Random.Range(0, discs2.Count);
+            int rnd = Random.Range(0, unplacedDiscs.Count);
 
-            discs2[rnd].transform.position = posses[i];
+            unplacedDiscs[rnd].transform.position = positions[i];
 
-            discs2.Remove(discs2[rnd]);
+            unplacedDiscs.Remove(unplacedDiscs[rnd]);
         }
     }
 
@@ -370,7 +370,7 @@ public class GameControllerPractice : MonoBehaviour
         {
             if (item != null && item.gameObject != null)
             {
-                if (item.GetComponent<Transform>().position.y > 0)
+                if (item.transform.position.y > 0)
                 {
                     howManyOnTheBoard++;
 
@@ -383,7 +383,7 @@ public class GameControllerPractice : MonoBehaviour
                         break;
                     } 
                 }
-                else if (item.GetComponent<Transform>().position.y < -1f)
+                else if (item.transform.position.y < -1f)
                 {
                     Destroy(item.gameObject);
                 }
