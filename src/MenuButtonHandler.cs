@@ -8,8 +8,8 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 /// <summary>
-/// In this class, all of the menu buttons are handled. It calls playsounds function in the related classes.
-///  It also saves inptu into playerprefs and when the game is started, the values of the input setted.
+/// In this class, all of the menu buttons are handled. It calls the play sound functions in the related classes.
+///  It also saves input into playerprefs, and when the game is started, the input values are set.
 /// </summary>
 public class MenuButtonHandler : MonoBehaviour
 {
@@ -361,11 +361,11 @@ public class MenuButtonHandler : MonoBehaviour
         TextBg.SetActive(true);
         TextBg.GetComponent<Image>().DOFade(0.8f, 0.2f);
         yield return new WaitForSeconds(0.2f);
-        string testString = "Welcome adventurer.Let me show you around!";
+        string line = "Welcome adventurer.Let me show you around!";
         GetComponent<SoundController>().PlaytutorialSpeech();
         // This types the text one character at every typeSpeed interval. The 43-character line
         // takes about 0.86 s at 0.02 s per character.
-        foreach (char letter in testString.ToCharArray())
+        foreach (char letter in line)
         {
             info.text += letter;
             yield return new WaitForSeconds(typeSpeed);
@@ -380,9 +380,9 @@ public class MenuButtonHandler : MonoBehaviour
     { 
         tutorialProfile.SetActive(true);
         info.text = "";
-        string testString ="This is where we keep splendid information about you";
+        string line ="This is where we keep splendid information about you";
         GetComponent<SoundController>().PlaytutorialSpeech();
-        foreach (char letter in testString.ToCharArray())
+        foreach (char letter in line)
         {
             info.text += letter;
             yield return new WaitForSeconds(typeSpeed);
@@ -394,9 +394,9 @@ public class MenuButtonHandler : MonoBehaviour
     { 
         tutorialShop.SetActive(true);
         info.text = "";
-        string testString = "Aha! the marketplace. You can spent your well earned gold here";
+        string line = "Aha! the marketplace. You can spent your well earned gold here";
         GetComponent<SoundController>().PlaytutorialSpeech();
-        foreach (char letter in testString.ToCharArray())
+        foreach (char letter in line)
         {
             info.text += letter;
             yield return new WaitForSeconds(typeSpeed);
@@ -408,9 +408,9 @@ public class MenuButtonHandler : MonoBehaviour
     {
         tutorialTemple.SetActive(true);
         info.text = "";
-        string testString = "Our heros hangs out in the temple. You can see your progress on recruting them";
+        string line = "Our heros hangs out in the temple. You can see your progress on recruting them";
         GetComponent<SoundController>().PlaytutorialSpeech();
-        foreach (char letter in testString.ToCharArray())
+        foreach (char letter in line)
         {
             info.text += letter;
             yield return new WaitForSeconds(typeSpeed);
@@ -422,9 +422,9 @@ public class MenuButtonHandler : MonoBehaviour
     {
         tutorialSettings.SetActive(true);
         info.text = "";
-        string testString = "You can change your settings of this adventure in here";
+        string line = "You can change your settings of this adventure in here";
         GetComponent<SoundController>().PlaytutorialSpeech();
-        foreach (char letter in testString.ToCharArray())
+        foreach (char letter in line)
         {
             info.text += letter;
             yield return new WaitForSeconds(typeSpeed);
@@ -436,9 +436,9 @@ public class MenuButtonHandler : MonoBehaviour
     {
         tutorialChest.SetActive(true);
         info.text = "";
-        string testString = "If you acquired a hero chest. This is where you can open it";
+        string line = "If you acquired a hero chest. This is where you can open it";
         GetComponent<SoundController>().PlaytutorialSpeech();
-        foreach (char letter in testString.ToCharArray())
+        foreach (char letter in line)
         {
             info.text += letter;
             yield return new WaitForSeconds(typeSpeed);
@@ -450,12 +450,12 @@ public class MenuButtonHandler : MonoBehaviour
     {
         tutorialAmateur.SetActive(true);
         info.text = "";
-        string testString = "This land is for newbie adventurers and those who is low on gold.";
+        string line = "This land is for newbie adventurers and those who is low on gold.";
         GetComponent<SoundController>().PlaytutorialSpeech();
-        foreach (char letter in testString.ToCharArray())
+        foreach (char letter in line)
         {
             info.text += letter;
-            yield return new WaitForSeconds(0.02f);
+            yield return new WaitForSeconds(typeSpeed);
         }
         tutorialState = 7;
     }
@@ -464,9 +464,9 @@ public class MenuButtonHandler : MonoBehaviour
     {
         tutorialPro.SetActive(true);
         info.text = "";
-        string testString = "More elite heroes goes this land. But greater the risk, greater the reward!!";
+        string line = "More elite heroes goes this land. But greater the risk, greater the reward!!";
         GetComponent<SoundController>().PlaytutorialSpeech();
-        foreach (char letter in testString.ToCharArray())
+        foreach (char letter in line)
         {
             info.text += letter;
             yield return new WaitForSeconds(typeSpeed);
@@ -478,9 +478,9 @@ public class MenuButtonHandler : MonoBehaviour
     {
         tutorialPractice.SetActive(true);
         info.text = "";
-        string testString = "In here you can grab a friend and battle against each other.";
+        string line = "In here you can grab a friend and battle against each other.";
         GetComponent<SoundController>().PlaytutorialSpeech();
-        foreach (char letter in testString.ToCharArray())
+        foreach (char letter in line)
         {
             info.text += letter;
             yield return new WaitForSeconds(typeSpeed);
@@ -491,12 +491,12 @@ public class MenuButtonHandler : MonoBehaviour
     IEnumerator TutorialLetsTakeAShot()
     {
         info.text = "";
-        string testString = "Enough of this. Let me show you how to do battle. Follow me!";
+        string line = "Enough of this. Let me show you how to do battle. Follow me!";
         GetComponent<SoundController>().PlaytutorialSpeech();
-        foreach (char letter in testString.ToCharArray())
+        foreach (char letter in line)
         {
             info.text += letter;
-            yield return new WaitForSeconds(0.02f);
+            yield return new WaitForSeconds(typeSpeed);
         }
         // The scene load is triggered at the end of the last typed line, so this step needs no tap
         // to continue.
@@ -1314,7 +1314,7 @@ public class MenuButtonHandler : MonoBehaviour
     IEnumerator CoinRotationCorrector()
     {
         yield return new WaitForSeconds(1f);
-        currentGold.gameObject.transform.rotation = Quaternion.Euler(new Vector3(0f, 0f, 0f));
+        currentGold.gameObject.transform.rotation = Quaternion.identity;
     }
 
     #region Animation Of Dialogs
