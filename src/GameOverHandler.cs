@@ -163,15 +163,15 @@ public class GameOverHandler : MonoBehaviour
 
                 // This counts the bot soldiers eliminated, even on a loss, and adds them to the
                 // lifetime kill total.
-                int killedCountbool = 0;
-                killedCountbool += playerWon[0] ? 1 : 0;
-                killedCountbool += playerWon[1] ? 1 : 0;
-                killedCountbool += playerWon[2] ? 1 : 0;
-                killedCountbool += playerWon[3] ? 1 : 0;
-                killedCountbool += playerWon[4] ? 1 : 0;
-                killedCountbool += playerWon[5] ? 1 : 0;
+                int killedCount = 0;
+                killedCount += playerWon[0] ? 1 : 0;
+                killedCount += playerWon[1] ? 1 : 0;
+                killedCount += playerWon[2] ? 1 : 0;
+                killedCount += playerWon[3] ? 1 : 0;
+                killedCount += playerWon[4] ? 1 : 0;
+                killedCount += playerWon[5] ? 1 : 0;
 
-                PlayerPrefs.SetInt("totalKilledCount", PlayerPrefs.GetInt("totalKilledCount") + killedCountbool);
+                PlayerPrefs.SetInt("totalKilledCount", PlayerPrefs.GetInt("totalKilledCount") + killedCount);
 
                 pot.gameObject.SetActive(false);
                 pot.gameObject.transform.DOLocalMoveY(-750f, 0.2f);
@@ -253,15 +253,15 @@ public class GameOverHandler : MonoBehaviour
                 botSoldier5.sprite = playerWon[4] ? dead : botSoldier5.sprite;
                 botSoldier6.sprite = playerWon[5] ? dead : botSoldier6.sprite;
 
-                int killedCountbool = 0;
-                killedCountbool += playerWon[0] ? 1 : 0;
-                killedCountbool += playerWon[1] ? 1 : 0;
-                killedCountbool += playerWon[2] ? 1 : 0;
-                killedCountbool += playerWon[3] ? 1 : 0;
-                killedCountbool += playerWon[4] ? 1 : 0;
-                killedCountbool += playerWon[5] ? 1 : 0;
+                int killedCount = 0;
+                killedCount += playerWon[0] ? 1 : 0;
+                killedCount += playerWon[1] ? 1 : 0;
+                killedCount += playerWon[2] ? 1 : 0;
+                killedCount += playerWon[3] ? 1 : 0;
+                killedCount += playerWon[4] ? 1 : 0;
+                killedCount += playerWon[5] ? 1 : 0;
 
-                PlayerPrefs.SetInt("totalKilledCount", PlayerPrefs.GetInt("totalKilledCount") + killedCountbool);
+                PlayerPrefs.SetInt("totalKilledCount", PlayerPrefs.GetInt("totalKilledCount") + killedCount);
 
                 pot.gameObject.SetActive(false);
                 pot.gameObject.transform.DOLocalMoveY(-750f, 0.2f);
