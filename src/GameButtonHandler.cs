@@ -135,9 +135,8 @@ public class GameButtonHandler : MonoBehaviour
             // flip.
             if (Random.Range(0, 2) == 0)
             {
-                int s = Random.Range(0, 2);
-                GameButtonHandler.botShouldUseEmoji = true;
-                GameButtonHandler.botEmojiNumber = s == 0 ? 4 : 6;
+                botShouldUseEmoji = true;
+                botEmojiNumber = Random.Range(0, 2) == 0 ? 4 : 6;
             }
         }
         else if (emoji == 2)
@@ -150,9 +149,8 @@ public class GameButtonHandler : MonoBehaviour
 
             if (Random.Range(0, 2) == 0)
             {
-                int s = Random.Range(0, 2);
-                GameButtonHandler.botShouldUseEmoji = true;
-                GameButtonHandler.botEmojiNumber = s == 0 ? 4 : 6;
+                botShouldUseEmoji = true;
+                botEmojiNumber = Random.Range(0, 2) == 0 ? 4 : 6;
             }
         }
         else if (emoji == 3)
@@ -164,9 +162,8 @@ public class GameButtonHandler : MonoBehaviour
 
             if (Random.Range(0, 2) == 0)
             {
-                int s = Random.Range(0, 2);
-                GameButtonHandler.botShouldUseEmoji = true;
-                GameButtonHandler.botEmojiNumber = s == 0 ? 4 : 6;
+                botShouldUseEmoji = true;
+                botEmojiNumber = Random.Range(0, 2) == 0 ? 4 : 6;
             }
         }
         else if (emoji == 4)
@@ -178,9 +175,8 @@ public class GameButtonHandler : MonoBehaviour
 
             if (Random.Range(0, 2) == 0)
             {
-                int s = Random.Range(0, 2);
-                GameButtonHandler.botShouldUseEmoji = true;
-                GameButtonHandler.botEmojiNumber = s == 0 ? 3 : 6;
+                botShouldUseEmoji = true;
+                botEmojiNumber = Random.Range(0, 2) == 0 ? 3 : 6;
             }
         }
         else if (emoji == 5)
@@ -192,9 +188,8 @@ public class GameButtonHandler : MonoBehaviour
 
             if (Random.Range(0, 2) == 0)
             {
-                int s = Random.Range(0, 2);
-                GameButtonHandler.botShouldUseEmoji = true;
-                GameButtonHandler.botEmojiNumber = s == 0 ? 4 : 1;
+                botShouldUseEmoji = true;
+                botEmojiNumber = Random.Range(0, 2) == 0 ? 4 : 1;
             }
         }
         else if (emoji == 6)
@@ -206,9 +201,8 @@ public class GameButtonHandler : MonoBehaviour
 
             if (Random.Range(0, 2) == 0)
             {
-                int s = Random.Range(0, 2);
-                GameButtonHandler.botShouldUseEmoji = true;
-                GameButtonHandler.botEmojiNumber = s == 0 ? 1 : 4;
+                botShouldUseEmoji = true;
+                botEmojiNumber = Random.Range(0, 2) == 0 ? 1 : 4;
             }
         }
     }

@@ -233,9 +233,7 @@ public class NameGenerator : MonoBehaviour
     {
         // The int overload excludes its upper bound. With 1000 names the index runs from 0 to 999,
         // so it always falls inside the array.
-        int randomName = Random.Range(0, names.Length);
-
-        return names[randomName];
+        return names[Random.Range(0, names.Length)];
     }
 
     // Update is called once per frame
